@@ -921,7 +921,7 @@ namespace DaldaVex
                     myKey.SetValue("FirstRun", 2);
                     // Close does not leave this handler, so the header and carrier rows below are
                     // still filled in on this run.
-                    this.Close();
+                    this.BeginInvoke(new MethodInvoker(this.Close)); // Mono cannot close a form inside its Load
                     break;
 
                 case (2):
@@ -1136,10 +1136,10 @@ namespace DaldaVex
             PictureBox12.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
             PictureBox13.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
 
-            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"\Software\Galtalio\Prov", true);
+            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\galtalio\Prov", true);
 
             // Stores the row number, 1 for this box, as the chosen carrier.
-            myKey.SetValue("Carrier", 1);
+            myKey.SetValue("carrier", 1);
         }
 
         /// <summary>
@@ -1154,10 +1154,10 @@ namespace DaldaVex
             PictureBox12.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
             PictureBox13.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
 
-            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"\Software\Galtalio\Prov", true);
+            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\galtalio\Prov", true);
 
             // Row 2 is stored as carrier 2.
-            myKey.SetValue("Carrier", 2);
+            myKey.SetValue("carrier", 2);
         }
 
         /// <summary>
@@ -1172,10 +1172,10 @@ namespace DaldaVex
             PictureBox12.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
             PictureBox13.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
 
-            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"\Software\Galtalio\Prov", true);
+            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\galtalio\Prov", true);
 
             // Row 3 is stored as carrier 3.
-            myKey.SetValue("Carrier", 3);
+            myKey.SetValue("carrier", 3);
         }
 
         /// <summary>
@@ -1190,10 +1190,10 @@ namespace DaldaVex
             PictureBox12.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
             PictureBox13.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
 
-            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"\Software\Galtalio\Prov", true);
+            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\galtalio\Prov", true);
 
             // Row 4 is stored as carrier 4.
-            myKey.SetValue("Carrier", 4);
+            myKey.SetValue("carrier", 4);
         }
 
         /// <summary>
@@ -1208,10 +1208,10 @@ namespace DaldaVex
             PictureBox11.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
             PictureBox13.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
 
-            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"\Software\Galtalio\Prov", true);
+            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\galtalio\Prov", true);
 
             // Row 5 is stored as carrier 5.
-            myKey.SetValue("Carrier", 5);
+            myKey.SetValue("carrier", 5);
         }
 
         /// <summary>
@@ -1226,10 +1226,10 @@ namespace DaldaVex
             PictureBox11.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
             PictureBox12.Image = new System.Drawing.Bitmap(@"\Windows\unchecked.png");
 
-            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"\Software\Galtalio\Prov", true);
+            Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\galtalio\Prov", true);
 
             // Row 6 is stored as carrier 6, the highest value Commit acts on.
-            myKey.SetValue("Carrier", 6);
+            myKey.SetValue("carrier", 6);
         }
     }
 }
