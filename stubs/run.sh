@@ -38,6 +38,33 @@ run() {  # run PROJECT_DIR EXE ARGS...
     exec mono "$exe" "$@"
 }
 
+# seed_vvm: the phone state that VVM reads: owner information (OwnerNotes points VVM at the
+# stand-in gateway), phone and Bluetooth state, contacts, the SMS inbox and the volume.
+seed_vvm() {
+    seed state.txt <<'TXT'
+OwnerName=Alex Owner
+OwnerEmail=alex@example.com
+OwnerPhoneNumber=(555) 010-0100
+OwnerNotes=endpoint=http://localhost:8790/vvmapp/vvm.aspx
+PhoneRadioOff=0
+PhoneCallTalking=0
+PhoneIncomingCall=0
+BluetoothStateHandsFreeControl=0
+BluetoothStateHandsFreeAudio=0
+TXT
+    seed contacts.txt <<'TXT'
+ItemId=1; FirstName=Ann; LastName=Lee; MobileTelephoneNumber=(555) 010-0111
+ItemId=2; FirstName=Bob; LastName=Stone; HomeTelephoneNumber=(555) 010-0122; MobileTelephoneNumber=(555) 010-0123
+TXT
+    mkdir -p "$DEVICE_DIR/sms/inbox"
+    # HKCU\ControlPanel\Volume: 0xFFFFFFFF is full volume on both channels (VVM refuses to play at 0).
+    seed home/.mono/registry/CurrentUser/controlpanel/volume/values.xml <<'XML'
+<values>
+<value name="Volume" type="int">-1</value>
+</values>
+XML
+}
+
 case "$PART" in
 DaldaVex)
     seed registry/LocalMachine/software/galtalio/prov/values.xml <<'XML'
@@ -64,8 +91,14 @@ SH
     blank_png '\Windows\checked.png' green
     blank_png '\Windows\unchecked.png' white
     run 001_DaldaVex DaldaVex.exe "$@" ;;
+VVM)
+    seed_vvm ;;
 MMSExample)
     run 002_MitevioMobileMMS/example MMSExample.exe "$@" ;;
+TaskFacade)
+    # Lists the windows of the programs on this display; settings.xml, log.txt and Themes/ live
+    # in the program's folder, show-on-wake-up registrations go to events.txt.
+    run 003_TaskFacade TaskFacade.exe "$@" ;;
 *)
     echo "usage: stubs/run.sh DaldaVex | MMSExample FILE [SUBJECT] [BODY]" >&2; exit 2 ;;
 esac

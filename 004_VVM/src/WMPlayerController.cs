@@ -40,6 +40,17 @@ namespace VVM
 
 		#endregion
 
+		public WMPlayerController()
+		{
+			_player = new WindowsMediaPlayerClass();
+			_player.settings.autoStart = false;
+			_player.PlayStateChange += new _WMPOCXEvents_PlayStateChangeEventHandler(_player_PlayStateChange);
+			_player.MediaError += new _WMPOCXEvents_MediaErrorEventHandler(_player_MediaError);
+			_timer = new Timer();
+			_timer.Interval = 1000;
+			_timer.Tick += new EventHandler(_timer_Tick);
+		}
+
 		#region pInvoke calls
 
 		[DllImport("coredll.dll")]
