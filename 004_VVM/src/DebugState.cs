@@ -35,13 +35,27 @@ namespace VVM
         }
 
         /// <summary>
-        /// Only the owner name "vvmtest" selects the test endpoint; every other name gets the
-        /// production address.
+        /// "endpoint=URL" in the owner notes (read lower-cased) wins, e.g. the stand-in gateway on
+        /// this machine. Otherwise only the owner name "vvmtest" selects the test endpoint; every
+        /// other name gets the production address.
         /// </summary>
         public static string WebServiceEndPoint
         {
             get
             {
+                string notes = null;
+                try
+                {
+                    notes = SystemState.OwnerNotes.ToLower();
+                }
+                catch
+                {
+                    notes = "";
+                }
+                Match endpoint = Regex.Match(notes, @"endpoint=([^\s;,]+)");
+                if (endpoint.Success)
+                    return endpoint.Groups[1].Value;
+
                 if (SystemState.OwnerName.ToLower() == "vvmtest")
                     return "https://test.carrier.example/vvmapp/vvm.aspx";
                 else if (SystemState.OwnerName.ToLower() == "vvmprod")

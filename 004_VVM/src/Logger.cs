@@ -13,9 +13,8 @@ namespace VVM
 
 		static void CheckFile()
 		{
-			// The log file sits next to the executable, found by replacing the exe name in its
-			// lowercased path.
-			String filename = Assembly.GetExecutingAssembly().GetName().CodeBase.ToLower().Replace("vvm.exe", "outputlog.txt");
+			// The log file sits next to the executable.
+			String filename = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "outputlog.txt");
 
 			if (File.Exists(filename))
 				writer = File.AppendText(filename);

@@ -341,12 +341,11 @@ namespace VVM
 				MemoryStream ms = new MemoryStream();
 				StreamHelper.Pipe(fs, ms);
 
-				// The bytes are turned into text with the device default encoding, and that text
-				// is then Base64 encoded.
-				bin_value = Base64Helper.AsText(ms.ToArray(), Encoding.Default);
+				// The file's bytes are sent as Base64.
+				bin_value = Convert.ToBase64String(ms.ToArray());
 			}
 
-			return Base64Helper.ToBase64(bin_value);
+			return bin_value;
 		}
         public bool UpdateMessage(List<int> SAVMID, List<int> DELMID)
         {
