@@ -92,7 +92,28 @@ SH
     blank_png '\Windows\unchecked.png' white
     run 001_DaldaVex DaldaVex.exe "$@" ;;
 VVM)
-    seed_vvm ;;
+    seed_vvm
+    # The carrier's side: the stand-in gateway on the port of the endpoint switch (started unless
+    # something answers there), its mailboxes in $GATEWAY_DIR. The owner's number gets a mailbox
+    # with PIN 1234 and two messages the first time.
+    GATEWAY_DIR=${GATEWAY_DIR:-$DEVICE_DIR/gateway}
+    PORT=$(sed -n 's|^OwnerNotes=.*endpoint=http://localhost:\([0-9]*\)/.*|\1|p' "$DEVICE_DIR/state.txt")
+    MDN=$(sed -n 's/^OwnerPhoneNumber=//p' "$DEVICE_DIR/state.txt" | tr -cd 0-9)
+    [ -n "$PORT" ] || { echo "state.txt: OwnerNotes needs endpoint=http://localhost:PORT/vvmapp/vvm.aspx" >&2; exit 2; }
+    GW=$ROOT/stubs/VoiceMailGateway/bin/$BIN/VoiceMailGateway.exe
+    [ -e "$GW" ] || dotnet build "$ROOT/stubs/VoiceMailGateway/VoiceMailGateway.csproj" > /dev/null
+    if [ ! -e "$GATEWAY_DIR/$MDN/mailbox.txt" ]; then
+        mono "$GW" add-mailbox "$GATEWAY_DIR" "$MDN" 1234
+        mono "$GW" add-message "$GATEWAY_DIR" "$MDN" 12 5550100111
+        mono "$GW" add-message "$GATEWAY_DIR" "$MDN" 25 5550100199 urgent
+    fi
+    "$ROOT/stubs/VoiceMailGateway/start.sh" "$PORT" "$GATEWAY_DIR" "$DEVICE_DIR/sms/inbox"
+    # The phone shows every window full screen (VVM lays out its info pane on that resize): a
+    # phone window manager does so here when the display has no window manager.
+    if command -v matchbox-window-manager > /dev/null && ! xprop -root _NET_SUPPORTING_WM_CHECK 2> /dev/null | grep -q "window id"; then
+        matchbox-window-manager -use_titlebar no > /dev/null 2>&1 &
+    fi
+    run 004_VVM VVM.exe "$@" ;;
 MMSExample)
     run 002_MitevioMobileMMS/example MMSExample.exe "$@" ;;
 TaskFacade)

@@ -829,7 +829,7 @@ namespace VVM
 
       // CanPlay or other type then avoid play
       if (! item.CanPlay ||
-          item.TypeOfVoiceMail != VoiceMailItemType.Voicemail )
+          item.TypeOfVoiceMail != VoiceMailType.Voice )
       {
         return;
       }
@@ -963,7 +963,7 @@ namespace VVM
           ctlCallInfoWide.Visible = false;
           voiceMailList.lblNoMessages.Visible = true;
           // With no list loaded, the normal sort order is passed.
-          MenuBuilder.Rebuild(MenuType.PlayMenu, null, vmItems != null ? vmItems.SortOrder : SortOrder.Normal);
+          MenuBuilder.Rebuild(MenuType.PlayMenu, null, vmItems != null ? vmItems.SortOrder : SortOrder.ByTime);
         }
       }
       catch

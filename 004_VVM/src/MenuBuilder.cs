@@ -100,6 +100,7 @@ namespace VVM
 			mnuMenu.MenuItems.Add(mnuAudioOutput);
 			mnuAudioOutput.MenuItems.Add(mnuAudioEarpiece);
 			mnuAudioOutput.MenuItems.Add(mnuAudioSpeaker);
+			mnuAudioOutput.MenuItems.Add(mnuAudioBluetooth);
 			mnuMenu.MenuItems.Add(mnuSort);
 			mnuSort.MenuItems.Add(mnuSortTime);
 			mnuSort.MenuItems.Add(mnuSortCaller);

@@ -32,6 +32,9 @@ namespace VVM
             CallListWide3 callListWide = null;
             // True only when the first argument equals SmsUtil.SmsCommandLineArg.
             bool originatedFromIPComm = (args.Length > 0 && (args[0] == SmsUtil.SmsCommandLineArg));
+            // As on the phone, exceptions from Load, dialogs and handlers leave Application.Run for
+            // the catches below (Mono ignores SetUnhandledExceptionMode, so they are thrown on).
+            Application.ThreadException += (sender, e) => { throw e.Exception; };
             try
             {
                 DurationCache.Load();
