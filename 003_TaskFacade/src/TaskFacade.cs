@@ -256,8 +256,12 @@ namespace TaskFacade
 		{
 			// Only generated ThemeMenuItem entries are unhooked and disposed. The separator and
 			// the Edit item are shared fields that are re-added on every rebuild, so they must
-			// survive.
-			foreach (MenuItem mi in menuItemMenuThemes.MenuItems)
+			// survive. The items are copied to an array first because disposing an item removes it
+			// from the collection.
+			MenuItem[] menuItems = new MenuItem[menuItemMenuThemes.MenuItems.Count];
+			menuItemMenuThemes.MenuItems.CopyTo(menuItems, 0);
+
+			foreach (MenuItem mi in menuItems)
 			{
 				ThemeMenuItem tmi = mi as ThemeMenuItem;
 
@@ -474,6 +478,7 @@ namespace TaskFacade
 					{
 						// The hidden flag changes only when the dialog is confirmed with OK.
 						process.IsHiddenApp = processDialog.ProcessShouldBeHidden;
+						Program.Settings.ApplyChanges();
 					}
 				}
 			}

@@ -58,7 +58,6 @@ namespace TaskFacade.Config
 
         public Settings()
         {
-            HiddenProcesses.Add("cprog.exe");
         }
 
 		public event EventHandler Changed;
@@ -199,6 +198,7 @@ namespace TaskFacade.Config
                 else
                 {
                     settings = new TaskFacade.Config.Settings();
+                    settings.HiddenProcesses.Add("cprog.exe");
                 }
 #if !DEBUG
 			}

@@ -163,6 +163,7 @@ namespace TaskFacade.Config.Dialogs
         {
             this.textBoxProcessName.Text = "Process: \"" + this.process.Name + "\"";
             this.textBoxPath.Text = "Path :\"" + System.IO.Path.GetDirectoryName(this.process.FullPath) + "\"";
+            this.textBoxId.Text = "Id: " + this.process.ProcessId;
             // RegistrationTime is taken as ticks, so the difference is the elapsed time; for
             // example, 36,000,000,000 ticks shows as 01:00:00.
             TimeSpan span = (TimeSpan)new TimeSpan(DateTime.Now.Ticks - this.process.RegistrationTime);

@@ -1,0 +1,10 @@
+// Stand-in for Microsoft.WindowsCE.Forms.WinCEPlatform: the kinds of Windows CE device.
+namespace Microsoft.WindowsCE.Forms
+{
+    public enum WinCEPlatform
+    {
+        WinCEGeneric,
+        PocketPC,
+        Smartphone
+    }
+}
