@@ -118,7 +118,10 @@ MMSExample)
     run 002_MitevioMobileMMS/example MMSExample.exe "$@" ;;
 TaskFacade)
     # Lists the windows of the programs on this display; settings.xml, log.txt and Themes/ live
-    # in the program's folder, show-on-wake-up registrations go to events.txt.
+    # in the program's folder, show-on-wake-up registrations go to events.txt. Mono holds back
+    # drawing until its message loop runs; the zoom draws all its frames in one menu click, so
+    # Mono's X connection is made synchronous to show each frame.
+    export MONO_XSYNC=1
     run 003_TaskFacade TaskFacade.exe "$@" ;;
 *)
     echo "usage: stubs/run.sh DaldaVex | MMSExample FILE [SUBJECT] [BODY]" >&2; exit 2 ;;

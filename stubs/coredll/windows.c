@@ -276,15 +276,13 @@ int ShowWindow(uintptr_t hwnd, int cmd)
     return end(was);
 }
 
+/* Raises the window. The keyboard is left to follow the pointer, as it does with no window
+   manager: taking the focus here would keep it from the other programs' windows. */
 int SetForegroundWindow(uintptr_t hwnd)
 {
-    XWindowAttributes a;
     if (!begin())
         return 0;
     XRaiseWindow(dpy, hwnd);
-    XSync(dpy, False);
-    if (XGetWindowAttributes(dpy, hwnd, &a) && a.map_state == IsViewable)
-        XSetInputFocus(dpy, hwnd, RevertToParent, CurrentTime);
     return end(1);
 }
 

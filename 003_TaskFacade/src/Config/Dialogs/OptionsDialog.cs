@@ -67,9 +67,9 @@ namespace TaskFacade.Config.Dialogs
         {
             Label labelControl = new Label();
             labelControl.Text = label;
-            labelControl.Bounds = new Rectangle(2, this.top + 3, 110, 20);
+            labelControl.Bounds = new Rectangle(2, this.top + 3, 100, 20);
             control.Name = label;
-            control.Bounds = new Rectangle(114, this.top, 120, height);
+            control.Bounds = new Rectangle(104, this.top, 110, height);
             this.Controls.Add(labelControl);
             this.Controls.Add(control);
             this.top += height + 4;
@@ -94,7 +94,7 @@ namespace TaskFacade.Config.Dialogs
             checkBox.Text = text;
             checkBox.Name = text;
             checkBox.Checked = value;
-            checkBox.Bounds = new Rectangle(2, this.top, 232, 20);
+            checkBox.Bounds = new Rectangle(2, this.top, 212, 20);
             this.Controls.Add(checkBox);
             this.top += 22;
             return checkBox;

@@ -41,10 +41,10 @@ namespace TaskFacade.Config.Dialogs
             Label labelControl = new Label();
             TextBox textBox = new TextBox();
             labelControl.Text = label;
-            labelControl.Bounds = new Rectangle(2, this.top + 3, 110, 20);
+            labelControl.Bounds = new Rectangle(2, this.top + 3, 100, 20);
             textBox.Name = label;
             textBox.Text = color;
-            textBox.Bounds = new Rectangle(114, this.top, 120, 22);
+            textBox.Bounds = new Rectangle(104, this.top, 110, 22);
             this.Controls.Add(labelControl);
             this.Controls.Add(textBox);
             this.top += 26;
