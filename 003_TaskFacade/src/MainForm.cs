@@ -48,8 +48,8 @@ namespace TaskFacade
         }
 
         /// <summary>
-        /// Hides the program in front of the switcher, if there is one: its window is hidden and
-        /// zooms back into its slot.
+        /// Hides the program in front (the topmost visible window of the other programs), if there
+        /// is one: its window is hidden and zooms back into its slot.
         /// </summary>
         public void HideProcess()
         {

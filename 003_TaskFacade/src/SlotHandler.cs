@@ -20,8 +20,8 @@ namespace TaskFacade
         }
 
         /// <summary>
-        /// The slot whose window is visible in front of the main form (topmost first), or null;
-        /// as of the last Update.
+        /// The slot of the topmost visible window of the other programs, or null; as of the last
+        /// Update.
         /// </summary>
         public Slot FrontSlot { get; private set; }
 
@@ -32,11 +32,9 @@ namespace TaskFacade
         /// </summary>
         public bool Update()
         {
-            IntPtr mainWindow = NativeMethods.CoreDll.GetParent(Program.MainForm.Handle);
             List<IntPtr> ownWindows = new List<IntPtr>();
             List<Slot> found = new List<Slot>();
             bool changed = false;
-            bool inFront = true;
 
             // A form's Handle is the client window inside its top-level window.
             foreach (Form form in Application.OpenForms)
@@ -56,7 +54,6 @@ namespace TaskFacade
                 NativeMethods.CoreDll.WindowStyles style = (NativeMethods.CoreDll.WindowStyles)NativeMethods.CoreDll.GetWindowLong(hWnd, NativeMethods.CoreDll.GWL.STYLE);
                 bool popup = (style & (NativeMethods.CoreDll.WindowStyles.WS_POPUP | NativeMethods.CoreDll.WindowStyles.WS_BORDER)) == NativeMethods.CoreDll.WindowStyles.WS_POPUP;
 
-                inFront &= hWnd != mainWindow;
                 NativeMethods.CoreDll.GetWindowText(hWnd, title, title.Capacity);
                 // Popups without a border are menus and tool tips.
                 if (ownWindows.Contains(hWnd) || popup || title.Length == 0 || (!visible && !this.hiddenWindows.Contains(hWnd)))
@@ -76,7 +73,7 @@ namespace TaskFacade
                 changed |= slot.Title != title.ToString();
                 slot.Title = title.ToString();
                 found.Add(slot);
-                if (inFront && visible && this.FrontSlot == null)
+                if (visible && this.FrontSlot == null)
                 {
                     this.FrontSlot = slot;
                 }

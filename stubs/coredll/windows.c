@@ -70,6 +70,23 @@ int CeRunAppAtEvent(const char *appName, int whichEvent)
     return 1;
 }
 
+/* Under a window manager a top-level window is the manager's frame; the program's window is
+   the frame's child that the manager keeps a WM_STATE on. */
+static Window client_of(Window w)
+{
+    Window root, parent, *children = NULL, client = w;
+    unsigned int i, n = 0;
+    long state[2];
+    if (property(w, "WM_STATE", AnyPropertyType, state, 2) || !XQueryTree(dpy, w, &root, &parent, &children, &n))
+        return w;
+    for (i = 0; i < n && client == w; i++)
+        if (property(children[i], "WM_STATE", AnyPropertyType, state, 2))
+            client = children[i];
+    if (children)
+        XFree(children);
+    return client;
+}
+
 /* Top-level windows from the front to the back, as Windows enumerates them. */
 int EnumWindows(WNDENUMPROC proc, intptr_t lParam)
 {
@@ -78,9 +95,10 @@ int EnumWindows(WNDENUMPROC proc, intptr_t lParam)
     if (!begin())
         return 0;
     XQueryTree(dpy, DefaultRootWindow(dpy), &root, &parent, &children, &n);
-    end(0);
     copy = malloc((n + 1) * sizeof(Window));
-    memcpy(copy, children, n * sizeof(Window));
+    for (i = 0; i < n; i++)
+        copy[i] = client_of(children[i]);
+    end(0);
     if (children)
         XFree(children);
     for (i = n; i > 0 && proc(copy[i - 1], lParam); i--)
@@ -276,13 +294,22 @@ int ShowWindow(uintptr_t hwnd, int cmd)
     return end(was);
 }
 
-/* Raises the window. The keyboard is left to follow the pointer, as it does with no window
-   manager: taking the focus here would keep it from the other programs' windows. */
+/* Raises the window, or asks the window manager to activate it (_NET_ACTIVE_WINDOW). With no
+   window manager the keyboard is left to follow the pointer: taking the focus here would keep it
+   from the other programs' windows. */
 int SetForegroundWindow(uintptr_t hwnd)
 {
+    XEvent e;
     if (!begin())
         return 0;
     XRaiseWindow(dpy, hwnd);
+    memset(&e, 0, sizeof e);
+    e.xclient.type = ClientMessage;
+    e.xclient.window = hwnd;
+    e.xclient.message_type = XInternAtom(dpy, "_NET_ACTIVE_WINDOW", False);
+    e.xclient.format = 32;
+    e.xclient.data.l[0] = 2;
+    XSendEvent(dpy, DefaultRootWindow(dpy), False, SubstructureRedirectMask | SubstructureNotifyMask, &e);
     return end(1);
 }
 

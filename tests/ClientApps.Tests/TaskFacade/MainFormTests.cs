@@ -99,11 +99,9 @@ namespace ClientApps.Tests.TaskFacade
             typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { e });
         }
 
-        /// <summary>Brings the switcher up, updates the slots and taps the one titled so.</summary>
+        /// <summary>Updates the slots and taps the one titled so.</summary>
         private static Slot Select(MainForm form, string title)
         {
-            form.BringToFront();
-            Pump(50);
             Slot.Handler.Update();
             form.Update();
             Press(form, Find(title));
@@ -179,8 +177,9 @@ namespace ClientApps.Tests.TaskFacade
         {
             MainForm form = Start("<Theme>Yellow</Theme><AnimationRate>4</AnimationRate><FrameDelay>50</FrameDelay>");
             this.Other("Other A");
+            this.Other("Other B");
             Slot slot = Select(form, "Other A");
-            Assert.Null(Slot.Handler.FrontSlot);
+            Assert.Same(Find("Other B"), Slot.Handler.FrontSlot);
 
             Stopwatch watch = Stopwatch.StartNew();
             Item(form.Menu, "Process", "Activate").PerformClick();
