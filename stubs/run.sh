@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Stand-in for the phone: prepares the device folder and starts a part under Mono.
-#   stubs/run.sh DaldaVex | MMSExample FILE [SUBJECT] [BODY]
+#   stubs/run.sh DaldaVex | TaskFacade | VVM | MMSExample FILE [SUBJECT] [BODY]
 # The device folder is $DEVICE_DIR (default ~/device). Files that already exist there are kept,
 # so edits survive; delete the folder to start again from the seeded state.
 set -e
@@ -124,5 +124,5 @@ TaskFacade)
     export MONO_XSYNC=1
     run 003_TaskFacade TaskFacade.exe "$@" ;;
 *)
-    echo "usage: stubs/run.sh DaldaVex | MMSExample FILE [SUBJECT] [BODY]" >&2; exit 2 ;;
+    echo "usage: stubs/run.sh DaldaVex | TaskFacade | VVM | MMSExample FILE [SUBJECT] [BODY]" >&2; exit 2 ;;
 esac
