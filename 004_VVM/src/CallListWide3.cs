@@ -1284,8 +1284,10 @@ namespace VVM
       {
         //Let this one fail. If they refresh, it'll be gone.
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        // Shown, as the no-connection message thrown above must be.
+        DisplayError(ex.Message);
       }
       finally
       {
@@ -1612,6 +1614,8 @@ namespace VVM
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
       this.AutoScroll = true;
       this.BackColor = System.Drawing.SystemColors.InactiveBorder;
+      // No frame, as on the phone: the layout sizes the panels from Width, the screen's width.
+      this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
       this.ClientSize = new System.Drawing.Size(320, 188);
       this.Controls.Add(this.pnlInfo);
       this.Controls.Add(this.lblTitleBar);
