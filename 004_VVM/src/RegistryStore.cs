@@ -232,6 +232,8 @@ namespace VVM
                 // Passing false makes a missing value a no-op. A missing key is swallowed by the
                 // catch.
                 hklm.DeleteValue(name,false);
+                // Written at once: Logout ends the process right after deleting the PIN.
+                hklm.Flush();
             }
             catch 
             {

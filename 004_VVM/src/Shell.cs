@@ -13,7 +13,11 @@ namespace VVM
         {
             try
             {
-                Process.Start(target);
+                // Mono's shell execute never reaches the desktop's opener, so a link goes to it here.
+                if (target.IndexOf("://") > 0)
+                    Process.Start("xdg-open", target);
+                else
+                    Process.Start(target);
             }
             catch (Win32Exception ex)
             {

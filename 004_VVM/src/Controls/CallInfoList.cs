@@ -14,8 +14,8 @@ namespace VVM.Controls
             // Laid out on the designer's 160 pixels; the anchors give the caller and the seek bar
             // whatever the form's width adds.
             picPhoto.SetBounds(2, 3, 45, 45);
-            lblCaller.SetBounds(50, 2, 10, 16);
-            lblTime.SetBounds(60, 2, 98, 16);
+            lblCaller.SetBounds(50, 2, 0, 16);
+            lblTime.SetBounds(50, 2, 108, 16);
             lblTime.TextAlign = System.Drawing.ContentAlignment.TopRight;
             trkProgress.SetBounds(48, 20, 30, 28);
             lblDuration.SetBounds(78, 24, 80, 16);
