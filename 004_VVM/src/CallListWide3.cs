@@ -654,8 +654,8 @@ namespace VVM
             ctlCallInfoWide.Visible = false;
           }
           // Full screen Width
-          pnlList.Width = (int)(ClientSize.Width * 0.58);
-          pnlInfo.Width = (int)(ClientSize.Width * 0.42);
+          pnlList.Width = (int)(Width * 0.58);
+          pnlInfo.Width = (int)(Width * 0.42);
           voiceMailList.Height = pnlList.Height;
           break;
         case DisplayMode.Portrait:
@@ -671,16 +671,16 @@ namespace VVM
             ctlCallInfoList.Visible = false;
             ctlCallInfoWide.Visible = false;
           }
-          pnlList.Width = ClientSize.Width;
-          ctlCallInfoList.Width = ClientSize.Width;
+          pnlList.Width = Width;
+          ctlCallInfoList.Width = Width;
           // The list leaves room for the info strip below it. For example a panel of 170 and a
           // strip of 51 give 119.
           voiceMailList.Height = pnlList.Height - ctlCallInfoList.Height;
           break;
         case DisplayMode.Square:
           // For example width 240 gives 135 and 105.
-          pnlList.Width = (ClientSize.Width / 2) + 15;
-          pnlInfo.Width = (ClientSize.Width / 2) - 15;
+          pnlList.Width = (Width / 2) + 15;
+          pnlInfo.Width = (Width / 2) - 15;
           ctlCallInfoList.Visible = false;
           voiceMailList.Height = pnlList.Height;
           break;
