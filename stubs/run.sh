@@ -107,7 +107,7 @@ VVM)
         mono "$GW" add-message "$GATEWAY_DIR" "$MDN" 12 5550100111
         mono "$GW" add-message "$GATEWAY_DIR" "$MDN" 25 5550100199 urgent
     fi
-    "$ROOT/stubs/VoiceMailGateway/start.sh" "$PORT" "$GATEWAY_DIR" "$DEVICE_DIR/sms/inbox"
+    "$ROOT/stubs/VoiceMailGateway/start.sh" "$PORT" "$GATEWAY_DIR" "$DEVICE_DIR/sms/inbox" --phone "$MDN"
     # The phone shows every window full screen (VVM lays out its info pane on that resize): a
     # phone window manager does so here when the display has no window manager.
     if command -v matchbox-window-manager > /dev/null && ! xprop -root _NET_SUPPORTING_WM_CHECK 2> /dev/null | grep -q "window id"; then

@@ -20,6 +20,8 @@ namespace VoiceMailGateway
         public string DataFolder;
         /// <summary>The device's sms/inbox folder; null writes no notification SMS.</summary>
         public string InboxFolder;
+        /// <summary>The mailbox of the phone that reads InboxFolder; null sends it every mailbox's notifications.</summary>
+        public string InboxMdn;
         public TimeSpan SessionTimeout = TimeSpan.FromSeconds(600);
         /// <summary>The client version announced in VER; 004_VVM has no AssemblyInfo yet, so 1.0.0.</summary>
         public string Version = "1.0.0";
@@ -200,14 +202,14 @@ namespace VoiceMailGateway
         }
 
         /// <summary>
-        /// Stores DATA (Base64 of the audio) or, on a forward without DATA, a copy of message MID,
+        /// Stores DATA (Base64 of the audio) or, on a forward, message MID after DATA if any,
         /// as a new message from the sender in every mailbox named in destination (numbers separated
         /// by ',', ';' or '|'; other non-digits are dropped).
         /// </summary>
         private void Deposit(Mailbox sender, XmlDocument request, bool forward)
         {
             string data = Field(request, "DATA");
-            byte[] audio;
+            byte[] audio = null;
             if (data.Length > 0)
             {
                 try
@@ -219,13 +221,19 @@ namespace VoiceMailGateway
                     throw new GatewayFault(600, "DATA is not Base64");
                 }
             }
-            else if (forward)
-            {
-                audio = File.ReadAllBytes(sender.Get(Field(request, "MID")).AudioPath);
-            }
-            else
+            else if (!forward)
             {
                 throw new GatewayFault(601, "No DATA");
+            }
+            if (forward)
+            {
+                // The forwarded message follows the recorded introduction, if there is one.
+                byte[] message = File.ReadAllBytes(sender.Get(Field(request, "MID")).AudioPath);
+                audio = audio == null ? message : Wav.Join(audio, message);
+                if (audio == null)
+                {
+                    throw new GatewayFault(620, "The introduction and the message differ in audio format");
+                }
             }
 
             List<Mailbox> targets = new List<Mailbox>();
@@ -264,7 +272,7 @@ namespace VoiceMailGateway
         /// </summary>
         private void Notify(Mailbox box)
         {
-            if (string.IsNullOrEmpty(InboxFolder))
+            if (string.IsNullOrEmpty(InboxFolder) || (InboxMdn != null && InboxMdn != box.Mdn))
             {
                 return;
             }

@@ -1,6 +1,6 @@
 // Stand-in for the carrier's voicemail web service that 004_VVM talks to: a small mailbox server
 // on localhost (HttpListener), with its mailboxes as plain files in a data folder.
-//   VoiceMailGateway.exe --port N --data DIR [--inbox DIR] [--session-timeout SECONDS]
+//   VoiceMailGateway.exe --port N --data DIR [--inbox DIR [--phone MDN]] [--session-timeout SECONDS]
 //                        [--version V] [--mandatory] [--upgrade-url URL]
 //   VoiceMailGateway.exe add-mailbox DIR MDN PIN [CAPACITY]
 //   VoiceMailGateway.exe add-message DIR MDN WAVFILE|SECONDS CALLER [urgent] [private] [--inbox DIR]
@@ -25,6 +25,7 @@ namespace VoiceMailGateway
                     case "--port": port = int.Parse(args[++i]); break;
                     case "--data": gateway.DataFolder = args[++i]; break;
                     case "--inbox": gateway.InboxFolder = args[++i]; break;
+                    case "--phone": gateway.InboxMdn = args[++i]; break;
                     case "--session-timeout": gateway.SessionTimeout = TimeSpan.FromSeconds(int.Parse(args[++i])); break;
                     case "--version": gateway.Version = args[++i]; break;
                     case "--mandatory": gateway.Mandatory = true; break;
@@ -53,7 +54,7 @@ namespace VoiceMailGateway
             }
             if (words.Count > 0 || port == 0 || gateway.DataFolder == null)
             {
-                Console.Error.WriteLine("usage: VoiceMailGateway.exe --port N --data DIR [--inbox DIR] [--session-timeout SECONDS] [--version V] [--mandatory] [--upgrade-url URL]");
+                Console.Error.WriteLine("usage: VoiceMailGateway.exe --port N --data DIR [--inbox DIR [--phone MDN]] [--session-timeout SECONDS] [--version V] [--mandatory] [--upgrade-url URL]");
                 Console.Error.WriteLine("       VoiceMailGateway.exe add-mailbox DIR MDN PIN [CAPACITY]");
                 Console.Error.WriteLine("       VoiceMailGateway.exe add-message DIR MDN WAVFILE|SECONDS CALLER [urgent] [private] [--inbox DIR]");
                 return 2;
