@@ -78,6 +78,7 @@ namespace VVM
             this.txtNumber.SetBounds(10, 120, 220, 21);
             this.cboNumberType.SetBounds(10, 148, 220, 21);
             this.cboNumberType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cboNumberType.FormattingEnabled = true;
             this.cboNumberType.Format += new ListControlConvertEventHandler(cboNumberType_Format);
 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);

@@ -1103,7 +1103,8 @@ namespace VVM
 
     private void frmContact_ContactChanged(object o, ContactChangedEventArgs e)
     {
-      
+      // Mono raises no Activated once the dialog closes; the activation refresh matches names again.
+      CallListWide3_Activated(o, e);
     }
     
     private void MenuBuilder_ViewContact(object sender, EventArgs e)

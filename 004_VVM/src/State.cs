@@ -16,6 +16,7 @@ namespace VVM
         static SystemState _phoneCall;
         static SystemState _phoneIncomingCall;
         static SystemState _blueTooth;
+        static SystemState _blueToothControl;
 
 		#region Change Events
 
@@ -39,6 +40,9 @@ namespace VVM
             _phoneCall.Changed += new ChangeEventHandler(_phoneCall_Changed);
             _phoneIncomingCall.Changed += new ChangeEventHandler(_phoneIncomingCall_Changed);
             _blueTooth.Changed += new ChangeEventHandler(_blueTooth_Changed);
+            // A hands-free device connecting or leaving changes whether Bluetooth is offered.
+            _blueToothControl = new SystemState(SystemProperty.BluetoothStateHandsFreeControl);
+            _blueToothControl.Changed += new ChangeEventHandler(_blueTooth_Changed);
             
 
 		}

@@ -4,8 +4,8 @@
      sets last error 183 (ERROR_ALREADY_EXISTS). Nothing here waits on or signals events.
    - CreateFile("BAG0:") / DeviceIoControl: the Bluetooth audio gateway. Opening (1) or closing (2)
      the audio link succeeds when state.txt says a hands-free device is connected
-     (BluetoothStateHandsFreeControl=1 or BluetoothStateHandsFreeAudio=1); each request is recorded
-     in audio.txt.
+     (BluetoothStateHandsFreeControl=1 or BluetoothStateHandsFreeAudio=1), and then sets
+     BluetoothStateHandsFreeAudio in state.txt to 1 or 0; each request is recorded in audio.txt.
    - waveOutMessage: records the request (the audio route) in audio.txt and reports success.
    - GetMessage / DispatchMessage / PostThreadMessage: a message queue per thread (thread id = the
      system's); there are no windows, so messages are thread messages and WM_QUIT ends GetMessage.
@@ -45,6 +45,32 @@ static int vvm_state_flag(const char *name)
             on = line[length + 1] == '1';
     fclose(f);
     return on;
+}
+
+/* Sets one Name=value line of state.txt (replaced whole, so readers never see half of it). */
+static void vvm_set_state_flag(const char *name, int on)
+{
+    char line[1024], text[16384] = "", from[4096], to[4096];
+    const char *dir = getenv("DEVICE_DIR");
+    size_t length = strlen(name), used = 0;
+    int found = 0;
+    FILE *f = device_open("state.txt", "r");
+    while (f && fgets(line, sizeof line, f) && used + sizeof line < sizeof text) {
+        if (strncmp(line, name, length) == 0 && line[length] == '=')
+            found = snprintf(line, sizeof line, "%s=%d\n", name, on);
+        used += snprintf(text + used, sizeof text - used, "%s", line);
+    }
+    if (f)
+        fclose(f);
+    if (!found)
+        snprintf(text + used, sizeof text - used, "%s=%d\n", name, on);
+    if (!(f = device_open("state.txt.new", "w")))
+        return;
+    fputs(text, f);
+    fclose(f);
+    snprintf(from, sizeof from, "%s/state.txt.new", dir && *dir ? dir : ".");
+    snprintf(to, sizeof to, "%s/state.txt", dir && *dir ? dir : ".");
+    rename(from, to);
 }
 
 void *CreateEvent(void *attributes, int manualReset, int initialState, const char *name)
@@ -107,6 +133,8 @@ int DeviceIoControl(void *device, int code, void *in, int inSize, void *out, int
                 connected ? "done" : "failed, no hands-free device connected");
         fclose(f);
     }
+    if (connected)
+        vvm_set_state_flag("BluetoothStateHandsFreeAudio", code == IOCTL_AG_OPEN_AUDIO);
     if (bytesReturned)
         *bytesReturned = 0;
     return connected;
