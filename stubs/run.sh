@@ -39,7 +39,7 @@ run() {  # run PROJECT_DIR EXE ARGS...
 }
 
 # seed_vvm: the phone state that VVM reads: owner information (OwnerNotes points VVM at the
-# stand-in gateway), phone and Bluetooth state, contacts, the SMS inbox and the volume.
+# stand-in gateway), phone and Bluetooth state, contacts, the SMS inbox, the volume and the browser.
 seed_vvm() {
     seed state.txt <<'TXT'
 OwnerName=Alex Owner
@@ -63,6 +63,12 @@ TXT
 <value name="Volume" type="int">-1</value>
 </values>
 XML
+    # The phone's browser (\Windows\iexplore.exe): records each address it is asked to open.
+    seed Windows/iexplore.exe <<'SH'
+#!/bin/sh
+echo "$1" >> "$DEVICE_DIR/browser.txt"
+SH
+    chmod +x "$DEVICE_DIR/Windows/iexplore.exe"
 }
 
 case "$PART" in
@@ -102,7 +108,7 @@ VVM)
     [ -n "$PORT" ] || { echo "state.txt: OwnerNotes needs endpoint=http://localhost:PORT/vvmapp/vvm.aspx" >&2; exit 2; }
     GW=$ROOT/stubs/VoiceMailGateway/bin/$BIN/VoiceMailGateway.exe
     [ -e "$GW" ] || dotnet build "$ROOT/stubs/VoiceMailGateway/VoiceMailGateway.csproj" > /dev/null
-    if [ ! -e "$GATEWAY_DIR/$MDN/mailbox.txt" ]; then
+    if [ -n "$MDN" ] && [ ! -e "$GATEWAY_DIR/$MDN/mailbox.txt" ]; then
         mono "$GW" add-mailbox "$GATEWAY_DIR" "$MDN" 1234
         mono "$GW" add-message "$GATEWAY_DIR" "$MDN" 12 5550100111
         mono "$GW" add-message "$GATEWAY_DIR" "$MDN" 25 5550100199 urgent

@@ -6,14 +6,19 @@ namespace VVM
     public static class Shell
     {
         /// <summary>
-        /// Opens a URL in the browser, or starts a program, as the shell does for a tapped link;
-        /// like the shell, it tells the user when nothing can open the target.
+        /// The phone's browser, which the shell opens web links with.
+        /// </summary>
+        private const string Browser = @"\Windows\iexplore.exe";
+
+        /// <summary>
+        /// Opens a URL in the browser, as the shell does for a tapped link; like the shell, it
+        /// tells the user when nothing can open the target.
         /// </summary>
         public static void LaunchApp(string target)
         {
             try
             {
-                Process.Start(target);
+                Process.Start(Browser, "\"" + target + "\"");
             }
             catch (Win32Exception ex)
             {
