@@ -6,18 +6,19 @@ namespace VVM
     public static class Shell
     {
         /// <summary>
-        /// Opens a URL in the browser, or starts a program, as the shell does for a tapped link;
-        /// like the shell, it tells the user when nothing can open the target.
+        /// The phone's browser, which the shell opens web links with.
+        /// </summary>
+        private const string Browser = @"\Windows\iexplore.exe";
+
+        /// <summary>
+        /// Opens a URL in the browser, as the shell does for a tapped link; like the shell, it
+        /// tells the user when nothing can open the target.
         /// </summary>
         public static void LaunchApp(string target)
         {
             try
             {
-                // Mono's shell execute never reaches the desktop's opener, so a link goes to it here.
-                if (target.IndexOf("://") > 0)
-                    Process.Start("xdg-open", target);
-                else
-                    Process.Start(target);
+                Process.Start(Browser, "\"" + target + "\"");
             }
             catch (Win32Exception ex)
             {

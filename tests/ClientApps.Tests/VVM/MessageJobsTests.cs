@@ -237,12 +237,10 @@ namespace ClientApps.Tests.VVM
             host.Gateway.Version = "9.0.0";
             host.Gateway.UpgradeUrl = "http://localhost/upgrade";
             Start(host);
-            // The desktop's opener, which records the link it is given.
-            string bin = Path.Combine(Device.Dir, "bin"), path = Environment.GetEnvironmentVariable("PATH");
-            Directory.CreateDirectory(bin);
-            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"$DEVICE_DIR/opened.txt\"\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            // The phone's browser, which records the link it is given.
+            string browser = Path.Combine(Device.Dir, "Windows", "iexplore.exe");
+            File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > \"$DEVICE_DIR/opened.txt\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();
             try
             {
                 Assert.True(Item("Upgrade").Enabled);
@@ -255,7 +253,6 @@ namespace ClientApps.Tests.VVM
             }
             finally
             {
-                Environment.SetEnvironmentVariable("PATH", path);
                 DebugState.OptionalUpgradeAvailable = false;
             }
         }
