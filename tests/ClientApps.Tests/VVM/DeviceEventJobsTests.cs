@@ -8,6 +8,7 @@ using VVM;
 using VVM.Exceptions;
 using VVM.Properties;
 using Xunit;
+using static ClientApps.Tests.Support.MainScreen;
 
 namespace ClientApps.Tests.VVM
 {
@@ -16,97 +17,105 @@ namespace ClientApps.Tests.VVM
     /// Bluetooth, contacts and the screen's shape, each on the running main form.
     /// </summary>
     [Collection("UI")]
-    public class DeviceEventJobsTests
+    public class DeviceEventJobsTests : IDisposable
     {
-        private static string NewSms(RunningVvm vvm)
+        private readonly GatewayHost host = new GatewayHost();
+
+        public void Dispose()
         {
-            return "//VWM NEW" + string.Concat(vvm.Host.Box.Messages.Select(m => "-" + m.Md5Id));
+            Retire();
+            host.Dispose();
+        }
+
+        /// <summary>The main screen on a mailbox of one message from that caller; later ones send their SMS.</summary>
+        private CallListWide3 Start(string caller = "5550100111", bool loadedBySms = false)
+        {
+            host.AddMessage(3, caller);
+            host.Gateway.InboxFolder = System.IO.Path.Combine(Device.Dir, "sms", "inbox");
+            return MainScreen.Start(host, loadedBySms);
+        }
+
+        private string NewSms()
+        {
+            return "//VWM NEW" + string.Concat(host.Box.Messages.Select(m => "-" + m.Md5Id));
         }
 
         [Fact]
         public void LaunchedBySmsTheFirstNotificationGetsItsBubble()
         {
-            using (RunningVvm vvm = new RunningVvm(loadedBySms: true))
-            {
-                // The launching SMS names only the listed message: the general bubble, once.
-                RunningVvm.Sms(NewSms(vvm));
-                Assert.True(RunningVvm.Until(() => RunningVvm.Bubble != null));
-                Assert.Equal(Resources.MessageGeneralSMS, RunningVvm.BubbleText);
-                RunningVvm.Bubble.Hide();
-                RunningVvm.Sms(NewSms(vvm));
-                Assert.False(RunningVvm.Until(() => RunningVvm.Bubble != null, 1.5));
-            }
+            Start(loadedBySms: true);
+            // The launching SMS names only the listed message: the general bubble, once.
+            Sms(NewSms());
+            Assert.True(Until(() => BubbleForm != null));
+            Assert.Equal(Resources.MessageGeneralSMS, BubbleText);
+            BubbleForm.Hide();
+            Sms(NewSms());
+            Assert.False(Until(() => BubbleForm != null, 1.5));
         }
 
         [Fact]
         public void NewVoicemailSmsReloadsTheListInFrontAndKnownMessagesShowNothing()
         {
-            using (RunningVvm vvm = new RunningVvm())
-            {
-                vvm.Host.AddMessage(4, "5550100122");
-                Assert.True(RunningVvm.Until(() => vvm.Form.vmItems.Count == 2 && RunningVvm.Bubble != null));
-                Assert.Equal(string.Format(Resources.MessageNewVoicemailSingular, 1), RunningVvm.BubbleText);
-                Assert.DoesNotContain(RunningVvm.Bubble.Controls.OfType<Button>(), b => b.Visible && b.Text == Resources.BubbleView);
+            CallListWide3 form = Start();
+            host.AddMessage(4, "5550100122");
+            Assert.True(Until(() => form.vmItems.Count == 2 && BubbleForm != null));
+            Assert.Equal(string.Format(Resources.MessageNewVoicemailSingular, 1), BubbleText);
+            Assert.DoesNotContain(BubbleForm.Controls.OfType<Button>(), b => b.Visible && b.Text == Resources.BubbleView);
 
-                RunningVvm.Bubble.Hide();
-                RunningVvm.Sms(NewSms(vvm));
-                Assert.False(RunningVvm.Until(() => RunningVvm.Bubble != null, 1.5));
-            }
+            BubbleForm.Hide();
+            Sms(NewSms());
+            Assert.False(Until(() => BubbleForm != null, 1.5));
         }
 
         [Fact]
         public void NewVoicemailSmsInTheBackgroundOffersViewWhichReloads()
         {
-            using (RunningVvm vvm = new RunningVvm())
-            {
-                vvm.Activate(false);
-                vvm.Host.AddMessage(4, "5550100122");
-                Assert.True(RunningVvm.Until(() => RunningVvm.Bubble != null));
-                Assert.Single(vvm.Form.vmItems);
+            CallListWide3 form = Start();
+            Activate(false);
+            host.AddMessage(4, "5550100122");
+            Assert.True(Until(() => BubbleForm != null));
+            Assert.Single(form.vmItems);
 
-                Device.Tap(RunningVvm.Bubble.Controls.OfType<Button>().First(b => b.Text == Resources.BubbleView));
-                vvm.Activate(true);
-                Assert.Equal(2, vvm.Form.vmItems.Count);
-            }
+            Device.Tap(BubbleForm.Controls.OfType<Button>().First(b => b.Text == Resources.BubbleView));
+            Activate(true);
+            Assert.Equal(2, form.vmItems.Count);
         }
 
         [Fact]
         public void CallsPausePlaybackAndAfterTheCallTheDirtyListReloads()
         {
-            using (RunningVvm vvm = new RunningVvm())
+            CallListWide3 form = Start();
+            MenuItem play = Item(Resources.MenuPlay);
+            Func<string, bool> pausedBy = name =>
             {
-                MenuItem play = vvm.Item(Resources.MenuPlay);
-                Func<string, bool> pausedBy = name =>
-                {
-                    Assert.True(RunningVvm.Until(() => vvm.Form.vmItems.First().CanPlay));
-                    play.PerformClick();
-                    Assert.True(RunningVvm.Until(() => play.Text == Resources.MenuPause, 3));
-                    RunningVvm.State(name, true);
-                    return RunningVvm.Until(() => play.Text == Resources.MenuPlay, 3);
-                };
-                Assert.True(pausedBy("PhoneIncomingCall"));
-                RunningVvm.State("PhoneIncomingCall", false);
-                Assert.True(pausedBy("PhoneCallTalking"));
+                Assert.True(Until(() => form.vmItems.First().CanPlay));
+                play.PerformClick();
+                Assert.True(Until(() => play.Text == Resources.MenuPause, 3));
+                State(name, true);
+                return Until(() => play.Text == Resources.MenuPlay, 3);
+            };
+            Assert.True(pausedBy("PhoneIncomingCall"));
+            State("PhoneIncomingCall", false);
+            Assert.True(pausedBy("PhoneCallTalking"));
 
-                // During the call a new message gets only the bubble; the call's end reloads.
-                vvm.Host.AddMessage(4, "5550100122");
-                Assert.True(RunningVvm.Until(() => RunningVvm.Bubble != null));
-                Assert.Equal(Resources.MessageNewVoicemailOnCall, RunningVvm.BubbleText);
-                Assert.Single(vvm.Form.vmItems);
-                RunningVvm.State("PhoneCallTalking", false);
-                Assert.True(RunningVvm.Until(() => vvm.Form.vmItems.Count == 2));
-            }
+            // During the call a new message gets only the bubble; the call's end reloads.
+            host.AddMessage(4, "5550100122");
+            Assert.True(Until(() => BubbleForm != null));
+            Assert.Equal(Resources.MessageNewVoicemailOnCall, BubbleText);
+            Assert.Single(form.vmItems);
+            State("PhoneCallTalking", false);
+            Assert.True(Until(() => form.vmItems.Count == 2));
         }
 
         [Fact]
         public void PasswordChangedSmsDeletesThePinShowsWhyAndEndsTheProgram()
         {
-            using (RunningVvm vvm = new RunningVvm())
+            Start();
             using (Dialogs dialogs = new Dialogs())
             {
-                RunningVvm.Sms("//VWM PWD");
+                Sms("//VWM PWD");
                 // Program.Main ends the program on this exception.
-                Assert.Throws<MailBoxPasswordUpdatedException>(() => RunningVvm.Until(() => false, 5));
+                Assert.Throws<MailBoxPasswordUpdatedException>(() => Until(() => false, 5));
                 Assert.Equal(new[] { Resources.MessageInvalidLogin }, dialogs.Texts);
                 Assert.Equal("", RegistryStore.GetPin());
             }
@@ -115,53 +124,49 @@ namespace ClientApps.Tests.VVM
         [Fact]
         public void WithTheRadioOffRefreshAndDeleteSayWhyAndTheRadioBackReloads()
         {
-            using (RunningVvm vvm = new RunningVvm())
+            CallListWide3 form = Start();
             using (Dialogs dialogs = new Dialogs(DialogResult.OK, DialogResult.OK))
             {
-                RunningVvm.State("PhoneRadioOff", true);
-                vvm.Item(Resources.MenuRefresh).PerformClick();
-                vvm.Item(Resources.MenuDelete).PerformClick();
+                State("PhoneRadioOff", true);
+                Item(Resources.MenuRefresh).PerformClick();
+                Item(Resources.MenuDelete).PerformClick();
                 Assert.Equal(new[] { Resources.MessageNoDataConnectionToRefresh, Resources.MessageNoFlightModeDelete }, dialogs.Texts);
                 // The program looks at the radio 5 seconds after it changed; the list stays.
-                RunningVvm.Until(() => false, 6);
-                Assert.False(vvm.Item(Resources.MenuRefresh).Enabled);
-                Assert.Single(vvm.Form.vmItems);
+                Until(() => false, 6);
+                Assert.False(Item(Resources.MenuRefresh).Enabled);
+                Assert.Single(form.vmItems);
 
                 // No SMS reaches a phone with the radio off.
-                vvm.Host.Gateway.InboxFolder = null;
-                vvm.Host.AddMessage(4, "5550100122");
-                RunningVvm.State("PhoneRadioOff", false);
-                Assert.True(RunningVvm.Until(() => vvm.Form.vmItems.Count == 2, 15));
+                host.Gateway.InboxFolder = null;
+                host.AddMessage(4, "5550100122");
+                State("PhoneRadioOff", false);
+                Assert.True(Until(() => form.vmItems.Count == 2, 15));
             }
         }
 
         [Fact]
         public void TheAudioMenuFollowsTheHandsFreeDevice()
         {
-            using (RunningVvm vvm = new RunningVvm())
-            {
-                MenuItem bluetooth = vvm.Item(Resources.MenuBluetooth);
-                Assert.False(bluetooth.Enabled);
-                RunningVvm.State("BluetoothStateHandsFreeControl", true);
-                RunningVvm.State("BluetoothStateHandsFreeAudio", true);
-                Assert.True(RunningVvm.Until(() => bluetooth.Enabled));
-                RunningVvm.State("BluetoothStateHandsFreeControl", false);
-                RunningVvm.State("BluetoothStateHandsFreeAudio", false);
-                Assert.True(RunningVvm.Until(() => !bluetooth.Enabled));
-            }
+            Start();
+            MenuItem bluetooth = Item(Resources.MenuBluetooth);
+            Assert.False(bluetooth.Enabled);
+            State("BluetoothStateHandsFreeControl", true);
+            State("BluetoothStateHandsFreeAudio", true);
+            Assert.True(Until(() => bluetooth.Enabled));
+            State("BluetoothStateHandsFreeControl", false);
+            State("BluetoothStateHandsFreeAudio", false);
+            Assert.True(Until(() => !bluetooth.Enabled));
         }
 
         [Fact]
         public void ActivationMatchesCallersToContactsAgain()
         {
-            using (RunningVvm vvm = new RunningVvm("5550100199"))
-            {
-                Assert.Null(vvm.Form.vmItems.First().Contact);
-                vvm.Activate(false);
-                System.IO.File.WriteAllText(System.IO.Path.Combine(Device.Dir, "contacts.txt"), "ItemId=3; FirstName=Cy; LastName=Dale; BusinessTelephoneNumber=(555) 010-0199\n");
-                vvm.Activate(true);
-                Assert.Equal("Cy Dale", vvm.Form.vmItems.First().DisplayText);
-            }
+            CallListWide3 form = Start("5550100199");
+            Assert.Null(form.vmItems.First().Contact);
+            Activate(false);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Device.Dir, "contacts.txt"), "ItemId=3; FirstName=Cy; LastName=Dale; BusinessTelephoneNumber=(555) 010-0199\n");
+            Activate(true);
+            Assert.Equal("Cy Dale", form.vmItems.First().DisplayText);
         }
 
         [Fact]
@@ -169,32 +174,30 @@ namespace ClientApps.Tests.VVM
         {
             FieldInfo bounds = typeof(Screen).GetField("bounds", BindingFlags.NonPublic | BindingFlags.Instance);
             object screen = bounds.GetValue(Screen.PrimaryScreen);
-            using (RunningVvm vvm = new RunningVvm())
+            CallListWide3 form = Start();
+            Func<int, int, string, Control> turn = (width, height, name) =>
             {
-                Func<int, int, string, Control> turn = (width, height, name) =>
-                {
-                    // The phone turns: its screen changes shape and the full-screen form with it.
-                    bounds.SetValue(Screen.PrimaryScreen, new Rectangle(0, 0, width, height));
-                    vvm.Form.Size = new Size(width, height);
-                    return vvm.Form.Controls.Find(name, true).Single();
-                };
-                try
-                {
-                    Assert.True(turn(480, 640, "ctlCallInfoList").Visible);
-                    Assert.False(turn(480, 640, "pnlInfo").Visible);
-                    Assert.Equal(480, turn(480, 640, "voiceMailList").Width);
+                // The phone turns: its screen changes shape and the full-screen form with it.
+                bounds.SetValue(Screen.PrimaryScreen, new Rectangle(0, 0, width, height));
+                form.Size = new Size(width, height);
+                return form.Controls.Find(name, true).Single();
+            };
+            try
+            {
+                Assert.True(turn(480, 640, "ctlCallInfoList").Visible);
+                Assert.False(turn(480, 640, "pnlInfo").Visible);
+                Assert.Equal(480, turn(480, 640, "voiceMailList").Width);
 
-                    Assert.True(turn(640, 480, "ctlCallInfoWide").Visible);
-                    Assert.Equal(371, turn(640, 480, "pnlList").Width);
+                Assert.True(turn(640, 480, "ctlCallInfoWide").Visible);
+                Assert.Equal(371, turn(640, 480, "pnlList").Width);
 
-                    Assert.False(turn(480, 480, "ctlCallInfoList").Visible);
-                    Assert.Equal(255, turn(480, 480, "pnlList").Width);
-                    Assert.Equal(225, turn(480, 480, "pnlInfo").Width);
-                }
-                finally
-                {
-                    bounds.SetValue(Screen.PrimaryScreen, screen);
-                }
+                Assert.False(turn(480, 480, "ctlCallInfoList").Visible);
+                Assert.Equal(255, turn(480, 480, "pnlList").Width);
+                Assert.Equal(225, turn(480, 480, "pnlInfo").Width);
+            }
+            finally
+            {
+                bounds.SetValue(Screen.PrimaryScreen, screen);
             }
         }
     }

@@ -23,6 +23,7 @@ namespace ClientApps.Tests.VVM
 
         public void Dispose()
         {
+            Retire();
             host.Dispose();
         }
 
@@ -73,7 +74,7 @@ namespace ClientApps.Tests.VVM
             IPlayerController player = Player(form);
             Click("Play");
             Assert.Equal("Pause", PlayPause);
-            Assert.True(Pump(() => player.SecondsPosition >= 1));
+            Assert.True(Until(() => player.SecondsPosition >= 1));
 
             Action<Keys> key = k => Raise(List(form), "OnKeyDown", new KeyEventArgs(k));
             key(Keys.Right);
@@ -90,7 +91,7 @@ namespace ClientApps.Tests.VVM
             key(Keys.Return);
             Assert.InRange(player.SecondsPosition, 7, 8);
             Assert.Equal("Pause", PlayPause);
-            Assert.True(Pump(() => PlayPause == "Play", 4));
+            Assert.True(Until(() => PlayPause == "Play", 4));
             Assert.Equal(PlayerState.Stopped, player.State);
         }
 
@@ -121,7 +122,7 @@ namespace ClientApps.Tests.VVM
             Assert.Equal("1 voicemail 1 new", title.Text);
 
             Click("Play");
-            Assert.True(Pump(() => title.Text == "1 voicemail"));
+            Assert.True(Until(() => title.Text == "1 voicemail"));
             Assert.InRange(Player(form).SecondsPosition, 1, 3);
             Assert.True(host.Box.Get("1").Read);
             Assert.True(form.vmItems[0].Read);
@@ -205,7 +206,7 @@ namespace ClientApps.Tests.VVM
             Start(host);
             string copy = Path.Combine(Device.Dir, "copy.qcp");
 
-            using (When("DialogForm", dialog =>
+            using (new FormSteps().Then("DialogForm", dialog =>
             {
                 All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = copy;
                 All(dialog).OfType<Button>().First(b => b.Text == "Save").PerformClick();
@@ -222,7 +223,7 @@ namespace ClientApps.Tests.VVM
             host.AddMessage(2, "5550100111");
             Start(host);
 
-            using (SoftKeys keys = new SoftKeys().On("Help", "Done"))
+            using (FormSteps keys = new FormSteps().On("Help", "Done"))
             {
                 Click("Help");
                 Assert.Equal(new[] { "Help" }, keys.Answered);
@@ -249,7 +250,7 @@ namespace ClientApps.Tests.VVM
                     Click("Upgrade");
                     Assert.Equal(new[] { Resources.MessageUpgrade }, dialogs.Texts);
                 }
-                Assert.True(Pump(() => Device.Read("opened.txt") == "http://localhost/upgrade\n"));
+                Assert.True(Until(() => Device.Read("opened.txt") == "http://localhost/upgrade\n"));
             }
             finally
             {

@@ -1,15 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using ClientApps.Tests.Support;
-using Microsoft.Win32;
 using VoiceMailGateway;
 using VVM;
 using VVM.Controls;
 using VVM.Properties;
 using Xunit;
+using static ClientApps.Tests.Support.MainScreen;
 
 namespace ClientApps.Tests.VVM
 {
@@ -22,7 +21,6 @@ namespace ClientApps.Tests.VVM
     public class SendAndDeviceJobsTests : IDisposable
     {
         private const string Ann = "5550100111", Carl = "5550100199";
-        private const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly GatewayHost host = new GatewayHost();
         private readonly CallListWide3 form;
 
@@ -30,46 +28,17 @@ namespace ClientApps.Tests.VVM
         {
             host.AddMessage(3, Ann);
             host.AddMessage(2, Carl);
-            host.PrepareDevice();
-            File.WriteAllText(Path.Combine(Device.Dir, "contacts.txt"), "ItemId=1; FirstName=Ann; LastName=Lee; MobileTelephoneNumber=(555) 010-0111\n");
             Mailbox.Create(host.Gateway.DataFolder, Ann, "1111", 40);
             Mailbox.Create(host.Gateway.DataFolder, Carl, "1111", 40);
-            // The phone runs one main form per process: the menu handlers of earlier tests' forms go.
-            foreach (FieldInfo handlers in typeof(MenuBuilder).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-            {
-                handlers.SetValue(null, null);
-            }
-            Registry.CurrentUser.DeleteSubKeyTree(@"Software\Dalradex\VVM", false);
-            MessageFileManager.DeleteAllFiles();
-            using (new SoftKeys().On("Disclaimer", "Accept").On("Login", "OK", GatewayHost.Pin))
-            {
-                form = new CallListWide3(false);
-                form.Show();
-            }
+            form = Start(host);
             // The phone's shell activates the shown form; Xvfb has no window manager to do it.
-            typeof(Form).GetMethod("OnActivated", Hidden).Invoke(form, new object[] { EventArgs.Empty });
-            WaitFor(() => form.vmItems.All(i => i.CanPlay));
+            Activate(true);
         }
 
         public void Dispose()
         {
-            form.Hide();
+            Retire();
             host.Dispose();
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-            }
-            Assert.True(done());
-        }
-
-        private static void Menu(params string[] path)
-        {
-            FormSteps.Click(MenuBuilder.Menu, path);
         }
 
         private static Form Open(string name)
@@ -84,7 +53,7 @@ namespace ClientApps.Tests.VVM
 
         private VoiceMailItem Select(string caller)
         {
-            VoiceMailListView3 list = (VoiceMailListView3)typeof(CallListWide3).GetField("voiceMailList", Hidden).GetValue(form);
+            VoiceMailListView3 list = Field<VoiceMailListView3>(form, "voiceMailList");
             list.SelectedIndex = list.Items.TakeWhile(i => i.CallerID != caller).Count();
             return list.SelectedItem;
         }
@@ -119,7 +88,7 @@ namespace ClientApps.Tests.VVM
         public void ReplyRecordsAndDepositsToTheCallersMailbox()
         {
             Select(Ann);
-            Menu(Resources.MenuMenu, Resources.MenuReply, Resources.MenuReplyVm);
+            Click(Resources.MenuMenu, Resources.MenuReply, Resources.MenuReplyVm);
             Form reply = Open("RecordMessage");
             string recording = Record(reply);
             FormSteps.Click(reply.Menu, "Menu", "Urgent");
@@ -137,7 +106,7 @@ namespace ClientApps.Tests.VVM
         public void ForwardDepositsTheIntroAndTheMessageToEachRecipient()
         {
             VoiceMailItem item = Select(Ann);
-            Menu(Resources.MenuMenu, Resources.MenuForward, Resources.MenuForwardVm);
+            Click(Resources.MenuMenu, Resources.MenuForward, Resources.MenuForwardVm);
             Form compose = Open("Compose");
             Recipients(compose, "555.010.0199");
             string intro = Record(compose);
@@ -153,7 +122,7 @@ namespace ClientApps.Tests.VVM
         [Fact]
         public void ComposeNeedsARecipientAndARecordingAndKeepsItsFlags()
         {
-            Menu(Resources.MenuMenu, Resources.MenuCompose);
+            Click(Resources.MenuMenu, Resources.MenuCompose);
             Form compose = Open("Compose");
             using (Dialogs dialogs = new Dialogs())
             {
@@ -177,7 +146,7 @@ namespace ClientApps.Tests.VVM
         public void ForwardMmsAttachesTheAudioWithSubjectAndBody()
         {
             VoiceMailItem item = Select(Ann);
-            Menu(Resources.MenuMenu, Resources.MenuForward, Resources.MenuForwardMms);
+            Click(Resources.MenuMenu, Resources.MenuForward, Resources.MenuForwardMms);
             Assert.Equal(new[] { "attachment=" + item.FilePath, "subject=Voicemail forwarded by (555) 010-0100",
                 "body=Voicemail from (555) 010-0111, received " + item.Time + ", 00:03 long." }, Lines("mms.txt"));
         }
@@ -186,7 +155,7 @@ namespace ClientApps.Tests.VVM
         public void ReplySmsAddressesTheCaller()
         {
             Select(Carl);
-            Menu(Resources.MenuMenu, Resources.MenuReply, Resources.MenuReplySms);
+            Click(Resources.MenuMenu, Resources.MenuReply, Resources.MenuReplySms);
             Assert.Equal(new[] { Carl + ": " }, Lines("sms/outbox.txt"));
         }
 
@@ -194,8 +163,8 @@ namespace ClientApps.Tests.VVM
         public void CallBackDialsTheCallerAndCallVoicemailStar86()
         {
             Select(Carl);
-            Menu(Resources.MenuMenu, Resources.MenuCallback);
-            Menu(Resources.MenuMenu, Resources.MenuOptions, Resources.MenuCallVoicemail);
+            Click(Resources.MenuMenu, Resources.MenuCallback);
+            Click(Resources.MenuMenu, Resources.MenuOptions, Resources.MenuCallVoicemail);
             Assert.Equal(new[] { Carl, "*86" }, Lines("calls.txt"));
         }
 
@@ -204,14 +173,14 @@ namespace ClientApps.Tests.VVM
         {
             Select(Ann);
             int open = Application.OpenForms.Count;
-            Menu(Resources.MenuMenu, Resources.MenuViewContact);
+            Click(Resources.MenuMenu, Resources.MenuViewContact);
             // The card opens on a thread of its own.
-            WaitFor(() => Application.OpenForms.Count > open);
+            Assert.True(Until(() => Application.OpenForms.Count > open));
             Form card = Open("Contact");
             card.Invoke(new Action(card.Close));
 
             VoiceMailItem item = Select(Carl);
-            Control info = (Control)typeof(CallListWide3).GetField("ctlCallInfoList", Hidden).GetValue(form);
+            Control info = Field<Control>(form, "ctlCallInfoList");
             using (new Dialogs(DialogResult.Yes))
             using (new FormSteps().Then("Choose Contact", f => f.DialogResult = DialogResult.OK)
                 .Then("AddContact", f => { f.Controls.OfType<TextBox>().First().Text = "Carl"; FormSteps.Click(f.Menu, "Save"); }))
@@ -225,23 +194,21 @@ namespace ClientApps.Tests.VVM
         [Fact]
         public void AudioRoutesReachThePhoneAndBluetoothNeedsAHandsFreeDevice()
         {
-            MenuBuilder.AudioSetting = AudioOutput.UseEarpiece;
-            Registry.CurrentUser.CreateSubKey(@"ControlPanel\Volume").SetValue("Volume", -1);
             File.Delete(Path.Combine(Device.Dir, "audio.txt"));
-            Menu(Resources.MenuMenu, Resources.MenuAudio, Resources.MenuSpeaker);
-            MenuItem bluetooth = MenuBuilder.Menu.MenuItems[1].MenuItems.Cast<MenuItem>().Single(m => m.Text == Resources.MenuAudio).MenuItems[2];
+            Click(Resources.MenuMenu, Resources.MenuAudio, Resources.MenuSpeaker);
+            MenuItem bluetooth = Item(Resources.MenuBluetooth);
             Assert.False(bluetooth.Enabled);
 
             File.AppendAllText(Path.Combine(Device.Dir, "state.txt"), "BluetoothStateHandsFreeControl=1\n");
-            WaitFor(() => bluetooth.Enabled);
+            Assert.True(Until(() => bluetooth.Enabled));
             using (Dialogs dialogs = new Dialogs())
             {
                 bluetooth.PerformClick();
                 Assert.True(bluetooth.Checked);
-                Menu(Resources.MenuMenu, Resources.MenuAudio, Resources.MenuEarpiece);
+                Click(Resources.MenuMenu, Resources.MenuAudio, Resources.MenuEarpiece);
                 Select(Ann);
-                Menu(Resources.MenuPlay);
-                Menu(Resources.MenuPause);
+                Click(Resources.MenuPlay);
+                Click(Resources.MenuPause);
                 Assert.Empty(dialogs.Texts);
             }
 

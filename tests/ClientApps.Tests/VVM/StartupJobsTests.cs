@@ -11,6 +11,7 @@ using VVM;
 using VVM.Exceptions;
 using VVM.Properties;
 using Xunit;
+using static ClientApps.Tests.Support.MainScreen;
 using Timer = System.Windows.Forms.Timer;
 
 namespace ClientApps.Tests.VVM
@@ -26,6 +27,7 @@ namespace ClientApps.Tests.VVM
 
         public void Dispose()
         {
+            Retire();
             host.Dispose();
         }
 
@@ -52,29 +54,6 @@ namespace ClientApps.Tests.VVM
             System.Diagnostics.Process.Start("chmod", "+x " + path).WaitForExit();
         }
 
-        /// <summary>Shows the main form as Program.Main runs it, so that an exception in Load reaches the test.</summary>
-        private static CallListWide3 Show()
-        {
-            CallListWide3 form = new CallListWide3(false);
-            ThreadExceptionEventHandler rethrow = (sender, e) => { throw e.Exception; };
-            Application.ThreadException += rethrow;
-            try
-            {
-                form.Show();
-            }
-            catch
-            {
-                SplashManager.Hide();
-                form.Hide();
-                throw;
-            }
-            finally
-            {
-                Application.ThreadException -= rethrow;
-            }
-            return form;
-        }
-
         [Fact]
         public void ASecondVvmExitsAtOnceWhileOneRuns()
         {
@@ -97,7 +76,7 @@ namespace ClientApps.Tests.VVM
             host.AddMessage(2, "5550100111");
             host.PrepareDevice();
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\Dalradex\VVM", false);
-            using (new SoftKeys().On("Disclaimer", "Cancel"))
+            using (new FormSteps().On("Disclaimer", "Cancel"))
             {
                 Assert.Throws<LoadCancelException>(() => Show());
             }
@@ -106,7 +85,7 @@ namespace ClientApps.Tests.VVM
             Assert.False(RegistryStore.GetPasswordPolicyAccepted());
 
             Queue<string> pins = new Queue<string>(new[] { "9999", GatewayHost.Pin });
-            using (SoftKeys keys = new SoftKeys().On("Disclaimer", "Accept"))
+            using (FormSteps keys = new FormSteps().On("Disclaimer", "Accept"))
             using (Dialogs dialogs = new Dialogs())
             using (Timer login = new Timer { Interval = 50 })
             {
@@ -125,7 +104,6 @@ namespace ClientApps.Tests.VVM
                 Assert.Equal(new[] { Resources.MessageInvalidPin }, dialogs.Texts);
                 Assert.Empty(pins);
                 Assert.Single(main.vmItems);
-                main.Hide();
             }
             Assert.True(RegistryStore.GetPasswordPolicyAccepted());
             Assert.Equal(GatewayHost.Pin, RegistryStore.GetPin());
@@ -210,7 +188,6 @@ namespace ClientApps.Tests.VVM
             {
                 CallListWide3 main = Show();
                 Assert.Equal(2, main.vmItems.Count);
-                main.Hide();
                 // The disk warning rests on this reading of the app folder's drive (here plenty free).
                 DeviceUtils.GetGetDiskFreeSpaceEx();
                 Assert.True(DeviceUtils.DiskStruct.struct_flag);
