@@ -23,7 +23,7 @@ namespace VoiceMailGateway
         /// <summary>The mailbox of the phone that reads InboxFolder; null sends it every mailbox's notifications.</summary>
         public string InboxMdn;
         public TimeSpan SessionTimeout = TimeSpan.FromSeconds(600);
-        /// <summary>The client version announced in VER; 004_VVM has no AssemblyInfo yet, so 1.0.0.</summary>
+        /// <summary>The client version announced in VER; 1.0.0 is 004_VVM's own AssemblyVersion, so no upgrade is offered.</summary>
         public string Version = "1.0.0";
         public bool Mandatory;
         public string UpgradeUrl;

@@ -64,7 +64,7 @@ namespace VoiceMailGateway
         }
 
         /// <summary>
-        /// Every <MID>.wav of the folder, in MID order.
+        /// Every <MID>.wav of the folder, newest first (by Time, then MID).
         /// </summary>
         public List<VoiceMessage> Messages
         {
@@ -79,7 +79,7 @@ namespace VoiceMailGateway
                         list.Add(new VoiceMessage(this, id));
                     }
                 }
-                list.Sort((a, b) => a.ID.CompareTo(b.ID));
+                list.Sort((a, b) => a.Time != b.Time ? b.Time.CompareTo(a.Time) : b.ID.CompareTo(a.ID));
                 return list;
             }
         }

@@ -45,8 +45,8 @@ namespace ClientApps.Tests.VVM
         [Fact]
         public void SelectingAMessageStopsThePlayerAndShowsCallerTimeAndDuration()
         {
-            host.AddMessage(6, "5550100199");
             host.AddMessage(5, "5550100111");
+            host.AddMessage(6, "5550100199");
             CallListWide3 form = Start(host);
             Click("Play");
             Assert.Equal(PlayerState.Playing, Player(form).State);
@@ -56,7 +56,7 @@ namespace ClientApps.Tests.VVM
             CallInfo pane = Field<CallInfo>(form, "ctlCallInfoList");
             Assert.Equal("Ann Lee", Field<Label>(pane, "lblCaller").Text);
             Label time = Field<Label>(pane, "lblTime");
-            Assert.Equal(host.Box.Get("2").Time.ToString("g"), time.Text);
+            Assert.Equal(host.Box.Get("1").Time.ToString("g"), time.Text);
             Assert.Equal("0:00 / 0:05", Field<Label>(pane, "lblDuration").Text);
             // Shown whole once the window manager sizes the window: the time fits its label and the
             // panes fit the window.
@@ -178,8 +178,8 @@ namespace ClientApps.Tests.VVM
                 Assert.Equal(2, host.Box.Messages.Count);
                 Click("Delete");
             }
-            Assert.Equal(new[] { 1 }, host.Box.Messages.Select(m => m.ID));
-            Assert.Equal(new[] { 1 }, List(form).Items.Select(i => i.ID));
+            Assert.Equal(new[] { 2 }, host.Box.Messages.Select(m => m.ID));
+            Assert.Equal(new[] { 2 }, List(form).Items.Select(i => i.ID));
             Assert.False(File.Exists(file));
         }
 

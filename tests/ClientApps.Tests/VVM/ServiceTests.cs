@@ -114,7 +114,7 @@ namespace ClientApps.Tests.VVM
                 controller.DepositMessage(GatewayHost.Number, path);
             }
 
-            VoiceMailGateway.VoiceMessage stored = host.Box.Messages.Last();
+            VoiceMailGateway.VoiceMessage stored = host.Box.Messages.First();
             Assert.Equal(GatewayHost.Number, stored.Caller);
             using (VoiceMailService service = new VoiceMailService())
             {
