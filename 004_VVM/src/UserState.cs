@@ -52,11 +52,11 @@ namespace VVM
         }
 
         /// <summary>
-        /// A mailbox PIN is 4 to 15 digits; anything else is refused before it is sent.
+        /// A mailbox PIN is 4 to 7 digits, as the password policy says; anything else is refused before it is sent.
         /// </summary>
         public bool IsPinValid()
         {
-            return Pin != null && Regex.IsMatch(Pin, "^[0-9]{4,15}$");
+            return Pin != null && Regex.IsMatch(Pin, "^[0-9]{4,7}$");
         }
     }
 }

@@ -13,7 +13,7 @@ namespace ClientApps.Tests.VVM
 {
     /// <summary>
     /// The rules under VVM's jobs: messages read from the list reply, their sort orders, the
-    /// notification SMS, the duration cache and the quota.
+    /// notification SMS, the duration cache, the quota and the PIN.
     /// </summary>
     [Collection("UI")]
     public class RulesTests
@@ -124,6 +124,13 @@ namespace ClientApps.Tests.VVM
             Assert.Equal(100, Quota.PercentFull);
             Quota.LoadXml(Reply("<VoiceMail/>"));
             Assert.Equal(0, Quota.PercentFull);
+        }
+
+        [Fact]
+        public void APinIsFourToSevenDigitsAsThePasswordPolicySays()
+        {
+            Assert.Equal(new[] { false, true, true, false, false },
+                new[] { "123", "1234", "1234567", "12345678", "12a4" }.Select(pin => new UserState { Pin = pin }.IsPinValid()));
         }
     }
 }
