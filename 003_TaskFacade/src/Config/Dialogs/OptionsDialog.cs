@@ -12,41 +12,25 @@ namespace TaskFacade.Config.Dialogs
         private Settings settings;
         private int top = 2;
         private ComboBox comboBoxDisplayMode;
-        private ComboBox comboBoxSlotsAlignment;
         private CheckBox checkBoxEnableDoubleClick;
         private CheckBox checkBoxShowOnWakeUp;
-        private CheckBox checkBoxShowSelectionInTaskbar;
-        private CheckBox checkBoxShowInTaskManagers;
-        private CheckBox checkBoxMinimizeOnLaunch;
-        private CheckBox checkBoxHideWrongSizedWindows;
         private NumericUpDown numericAnimationRate;
         private NumericUpDown numericFrameDelay;
         private NumericUpDown numericDoubleClickDelay;
         private NumericUpDown numericLongPressDelay;
-        private NumericUpDown numericHidingDelay;
-        private NumericUpDown numericSnapshotQuality;
-        private NumericUpDown numericSnapshotUpdateRate;
         private TextBox textBoxHiddenProcesses;
 
         public OptionsDialog(Settings settings)
         {
             this.settings = settings;
             this.comboBoxDisplayMode = this.AddChoice("Display mode", settings.DisplayMode);
-            this.comboBoxSlotsAlignment = this.AddChoice("Slots alignment", settings.SlotsAlignment);
             this.checkBoxEnableDoubleClick = this.AddCheckBox("Enable double click", settings.EnableDoubleClick);
             this.checkBoxShowOnWakeUp = this.AddCheckBox("Show on wake-up", settings.ShowOnWakeUp);
-            this.checkBoxShowSelectionInTaskbar = this.AddCheckBox("Show selection in taskbar", settings.ShowSelectionInTaskbar);
-            this.checkBoxShowInTaskManagers = this.AddCheckBox("Show in task managers", settings.ShowInTaskManagers);
-            this.checkBoxMinimizeOnLaunch = this.AddCheckBox("Minimize on launch", settings.MinimizeOnLaunch);
-            this.checkBoxHideWrongSizedWindows = this.AddCheckBox("Hide wrong-sized windows", settings.HideWrongSizedWindows);
             this.numericAnimationRate = this.AddNumber("Animation rate", settings.AnimationRate, Settings.ANIMATION_RATE_MIN, Settings.ANIMATION_RATE_MAX, 1);
             // The setter accepts frame delays above FRAME_DELAY_MAX, so a stored one may be larger.
             this.numericFrameDelay = this.AddNumber("Frame delay (ms)", settings.FrameDelay, Settings.FRAME_DELAY_MIN, Math.Max(Settings.FRAME_DELAY_MAX, settings.FrameDelay), 10);
             this.numericDoubleClickDelay = this.AddNumber("Double click (ms)", settings.DoubleClickDelay, Settings.DOUBLE_CLICK_DELAY_MIN, Settings.DOUBLE_CLICK_DELAY_MAX, 50);
             this.numericLongPressDelay = this.AddNumber("Long press (ms)", settings.LongPressDelay, Settings.LONG_TAP_DELAY_MIN, Settings.LONG_TAP_DELAY_MAX, 50);
-            this.numericHidingDelay = this.AddNumber("Hiding delay (ms)", settings.HidingDelay, Settings.HIDING_DELAY_MIN, Settings.HIDING_DELAY_MAX, 50);
-            this.numericSnapshotQuality = this.AddNumber("Snapshot quality", (decimal)settings.SnapshotQuality, (decimal)Settings.SNAPSHOT_QUALITY_MIN, (decimal)Settings.SNAPSHOT_QUALITY_MAX, 0.1m);
-            this.numericSnapshotUpdateRate = this.AddNumber("Snapshot rate (ms)", settings.SnapshotUpdateRate, Settings.SNAPSHOT_UPDATE_RATE_MIN, Settings.SNAPSHOT_UPDATE_RATE_MAX, 1000);
             this.textBoxHiddenProcesses = new TextBox();
             this.textBoxHiddenProcesses.Multiline = true;
             this.textBoxHiddenProcesses.Text = string.Join(Environment.NewLine, settings.HiddenProcesses.ToArray());
@@ -115,20 +99,12 @@ namespace TaskFacade.Config.Dialogs
         private void MenuItemOK_Click(object sender, EventArgs e)
         {
             this.settings.DisplayMode = (DisplayMode)this.comboBoxDisplayMode.SelectedItem;
-            this.settings.SlotsAlignment = (SlotsAlignment)this.comboBoxSlotsAlignment.SelectedItem;
             this.settings.EnableDoubleClick = this.checkBoxEnableDoubleClick.Checked;
             this.settings.ShowOnWakeUp = this.checkBoxShowOnWakeUp.Checked;
-            this.settings.ShowSelectionInTaskbar = this.checkBoxShowSelectionInTaskbar.Checked;
-            this.settings.ShowInTaskManagers = this.checkBoxShowInTaskManagers.Checked;
-            this.settings.MinimizeOnLaunch = this.checkBoxMinimizeOnLaunch.Checked;
-            this.settings.HideWrongSizedWindows = this.checkBoxHideWrongSizedWindows.Checked;
             this.settings.AnimationRate = (int)this.numericAnimationRate.Value;
             this.settings.FrameDelay = (int)this.numericFrameDelay.Value;
             this.settings.DoubleClickDelay = (int)this.numericDoubleClickDelay.Value;
             this.settings.LongPressDelay = (int)this.numericLongPressDelay.Value;
-            this.settings.HidingDelay = (int)this.numericHidingDelay.Value;
-            this.settings.SnapshotQuality = (double)this.numericSnapshotQuality.Value;
-            this.settings.SnapshotUpdateRate = (int)this.numericSnapshotUpdateRate.Value;
             this.settings.HiddenProcesses.Clear();
             foreach (string name in this.textBoxHiddenProcesses.Lines)
             {
