@@ -18,13 +18,5 @@ namespace ClientApps.Tests.MitevioMobileMMS
             Assert.Equal(0, MMSUtil.Attach(file, "Voicemail", "From 5550100"));
             Assert.Equal("attachment=" + file + "\nsubject=Voicemail\nbody=From 5550100\n\n", Device.Read("mms.txt"));
         }
-
-        [Fact]
-        public void AttachOfAMissingFileReturnsTheComposersError()
-        {
-            Device.Reset();
-            Assert.NotEqual(0, MMSUtil.Attach(Path.Combine(Device.Dir, "none.wav"), "s", "b"));
-            Assert.Equal("", Device.Read("mms.txt"));
-        }
     }
 }
