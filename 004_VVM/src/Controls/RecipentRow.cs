@@ -34,20 +34,24 @@ namespace VVM.Controls
 
             Regex r1 = new Regex("\\([0-9]{3}\\) [0-9]{3}-[0-9]{4}");
             Regex r2 = new Regex("[0-9]{3}[-|.][0-9]{3}[-|.][0-9]{4}");
-            Regex r3 = new Regex("[0-9]{10}");
+            // The last ten digits: a country code or prefix may stand before them.
+            Regex r3 = new Regex("[0-9]{10}", RegexOptions.RightToLeft);
 
+            // The digits are taken from the match, wherever in the text it stands.
             if (r1.IsMatch(inNum))
             {
+                inNum = r1.Match(inNum).Value;
                 sb.Append(inNum.Substring(1, 3)).Append(inNum.Substring(6, 3)).Append(inNum.Substring(10, 4));
             }
             else if (r2.IsMatch(inNum))
             {
+                inNum = r2.Match(inNum).Value;
                 sb.Append(inNum.Substring(0, 3)).Append(inNum.Substring(4, 3)).Append(inNum.Substring(8, 4));
             }
             else if (r3.IsMatch(inNum))
             {
 
-                sb.Append(inNum);
+                sb.Append(r3.Match(inNum).Value);
             }
             return sb.ToString();
 
@@ -68,6 +72,7 @@ namespace VVM.Controls
                {
                MessageBox.Show("No contact selected");
                }
+            chooseContact.Dispose();
         }
 
         private void btnDelete_Click(object sender, EventArgs e)

@@ -127,7 +127,9 @@ namespace ClientApps.Tests.VVM
             using (Dialogs dialogs = new Dialogs())
             {
                 FormSteps.Click(compose.Menu, "Send");
-                Recipients(compose, "(555) 010-0199");
+                // A country code before the number is left out.
+                Recipients(compose, "+1 (555) 010-0199");
+                Assert.Contains(Carl, compose.Controls.Find("txtContact", true).Select(t => ((RecipentRow)t.Parent).MDN));
                 FormSteps.Click(compose.Menu, "Send");
                 Assert.Equal(new[] { "Enter a 10-digit number or pick a contact.", "Record a message first." }, dialogs.Texts);
             }
