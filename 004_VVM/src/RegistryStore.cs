@@ -176,6 +176,7 @@ namespace VVM
                 if (keyVolume != null)
                 {
                     object value = keyVolume.GetValue("Volume");
+                    keyVolume.Close();
                     volume = int.Parse(value.ToString());
                 }
             }
@@ -192,6 +193,7 @@ namespace VVM
             RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("ControlPanel\\Notifications\\{A877D661-239C-47a7-9304-0D347F580408}");
             int options = (int)key.GetValue("Options");
             string wave = (string)key.GetValue("Wave");
+            key.Close();
             NotificationManager.SetVMSettings(options, wave);
         }
 
@@ -204,20 +206,21 @@ namespace VVM
                 // Line1 is written first so the total uses the new count. A missing Line2 count is
                 // treated as 0, so Line1 = 3 with no Line2 gives Total = 3, and Line2 = 2 gives 5.
                 // Any other failure is swallowed.
-                RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"\System\State\Messages\vmail\Line1\Unread",true);
+                RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"System\State\Messages\vmail\Line1\Unread",true);
                 key.SetValue("Count", count);
                 key.Close();
 
-                RegistryKey key2k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"\System\State\Messages\vmail\Line2\Unread",true);
+                RegistryKey key2k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"System\State\Messages\vmail\Line2\Unread",true);
                 try
                 {
                     count2k = (int)key2k.GetValue("Count");
                 }
                 catch { }
 
-                key2k.Close();
+                if (key2k != null)
+                    key2k.Close();
 
-                RegistryKey keyTotal = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"\System\State\Messages\vmail\Total\Unread", true);
+                RegistryKey keyTotal = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"System\State\Messages\vmail\Total\Unread", true);
                 keyTotal.SetValue("Count", count + count2k);
                 keyTotal.Close();
             }
@@ -234,6 +237,7 @@ namespace VVM
                 hklm.DeleteValue(name,false);
                 // Written at once: Logout ends the process right after deleting the PIN.
                 hklm.Flush();
+                hklm.Close();
             }
             catch 
             {
@@ -275,6 +279,7 @@ namespace VVM
             RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Dalradex\\VVM");
              
             object value = hklm.GetValue(name);
+            hklm.Close();
 
             if (encrypted)
             {

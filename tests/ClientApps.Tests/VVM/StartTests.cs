@@ -23,6 +23,10 @@ namespace ClientApps.Tests.VVM
                 host.PrepareDevice();
                 Registry.CurrentUser.DeleteSubKeyTree(@"Software\Dalradex\VVM", false);
                 MessageFileManager.DeleteAllFiles();
+                // The phone's unread voicemail counts, without a second line.
+                Registry.CurrentUser.DeleteSubKeyTree(@"System\State\Messages\vmail", false);
+                Registry.CurrentUser.CreateSubKey(@"System\State\Messages\vmail\Line1\Unread").SetValue("Count", 5);
+                Registry.CurrentUser.CreateSubKey(@"System\State\Messages\vmail\Total\Unread").SetValue("Count", 5);
 
                 CallListWide3 form;
                 using (FormSteps keys = new FormSteps().On("Disclaimer", "Accept").On("Login", "OK", GatewayHost.Pin))
@@ -38,6 +42,7 @@ namespace ClientApps.Tests.VVM
                     Assert.Equal(File.ReadAllBytes(host.Box.Get(item.ID.ToString()).AudioPath), File.ReadAllBytes(item.FilePath));
                 }
                 Assert.Equal(GatewayHost.Pin, RegistryStore.GetPin());
+                Assert.Equal(0, Registry.CurrentUser.OpenSubKey(@"System\State\Messages\vmail\Total\Unread").GetValue("Count"));
                 MainScreen.Retire();
             }
         }
