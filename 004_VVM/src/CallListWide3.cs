@@ -386,6 +386,7 @@ namespace VVM
         }
       }
       catch { /*Ignore*/}
+      Cursor.Current = Cursors.Default;
 
       // Runs even when the reload above threw.
       MenuBuilder.Rebuild ( MenuType.PlayMenu, voiceMailList.SelectedItem, vmItems.SortOrder );
@@ -1337,10 +1338,8 @@ namespace VVM
       }
       catch (Exception ex)
       {
-        if (DebugState.IsDebug)
-        {
-          DisplayError(ex.Message);
-        }
+        // Shown, as the no-connection message thrown above must be.
+        DisplayError(ex.Message);
       }
       finally
       {
@@ -1411,6 +1410,8 @@ namespace VVM
       {
         myUIStatus.isRefeshPending = false;
         Cursor.Current = Cursors.Default;
+        // Also after a load that threw, which left play/pause and the menu disabled.
+        MenuBuilder.Rebuild(MenuType.PlayMenu, voiceMailList.SelectedItem, vmItems != null ? vmItems.SortOrder : SortOrder.ByTime);
       }
     }
 

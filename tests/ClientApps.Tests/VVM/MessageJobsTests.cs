@@ -138,6 +138,16 @@ namespace ClientApps.Tests.VVM
 
             Click("Refresh");
             Assert.Equal(new[] { "5550100199" }, List(form).Items.Select(i => i.CallerID));
+
+            // With the gateway out of reach the load throws: the error shows and the menu comes back.
+            string state = Path.Combine(Device.Dir, "state.txt");
+            File.WriteAllText(state, File.ReadAllText(state).Replace(":" + host.Port + "/", ":" + GatewayHost.FreePort() + "/"));
+            using (Dialogs dialogs = new Dialogs())
+            {
+                Click("Refresh");
+                Assert.Single(dialogs.Texts);
+            }
+            Assert.True(Item(Resources.MenuMenu).Enabled && Item(Resources.MenuPlay).Enabled);
         }
 
         [Fact]
