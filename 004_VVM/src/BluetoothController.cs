@@ -27,7 +27,8 @@ namespace VVM
                 // This opens the existing device (creation disposition 3) with no access or
                 // sharing flags.
                 IntPtr hFile = BluetoothSystemCalls.CreateFile("BAG0:", 0, 0, IntPtr.Zero, 3, 0x00000000, IntPtr.Zero);
-                if (IntPtr.Zero == hFile)
+                // CreateFile answers INVALID_HANDLE_VALUE (-1) when the device cannot be opened.
+                if (IntPtr.Zero == hFile || new IntPtr(-1) == hFile)
                 {
                     return isSucceed;
                 }

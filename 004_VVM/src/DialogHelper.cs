@@ -97,6 +97,9 @@ namespace VVM
 		public static void ShowHelp()
 		{
 			Help frm_help = new Help();
+			// Recorded for HideHelp, as the other Show methods record their form and parent.
+			frmhelp = frm_help;
+			frmhelp_parent = frmmain_parent;
 			frm_help.ShowDialog();
 			frm_help.Dispose();
 		}

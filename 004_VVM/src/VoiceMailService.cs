@@ -305,6 +305,7 @@ namespace VVM
                     "", MID, "", "", "", "");
 
                 retval = GetResponse(requestxml);
+                UserState.Current.SessionKey = VoiceMailService._sessionCookie;
             }
 
             return retval;
@@ -336,6 +337,7 @@ namespace VVM
 						"", "", destination, DATA, state.MessageFormat, "");
 
                 retval = GetResponse(requestxml);
+                UserState.Current.SessionKey = VoiceMailService._sessionCookie;
             }
 
             return retval;
@@ -371,6 +373,7 @@ namespace VVM
                     "", "", destination, DATA, state.MessageFormat, "", urgency, privacy);
 
                 retval = GetResponse(requestxml);
+                UserState.Current.SessionKey = VoiceMailService._sessionCookie;
             }
 
             return retval;
@@ -402,6 +405,7 @@ namespace VVM
 						"", MID, destination, DATA, state.MessageFormat, "");
 
                 retval = GetResponse(requestxml);
+                UserState.Current.SessionKey = VoiceMailService._sessionCookie;
             }
 
             return retval;
@@ -437,6 +441,7 @@ namespace VVM
 						"", MID, destination, DATA, state.MessageFormat, "", urgency, privacy);
 
                 retval = GetResponse(requestxml);
+                UserState.Current.SessionKey = VoiceMailService._sessionCookie;
             }
 
             return retval;

@@ -27,6 +27,10 @@ namespace VVM
 		/// </summary>
 		private double _startPosition;
 		private double _duration;
+		/// <summary>
+		/// Set by WMP's media error, so Play stops waiting for a Playing state that will not come.
+		/// </summary>
+		private bool _mediaFailed;
 
 
 		#region Events
@@ -64,6 +68,7 @@ namespace VVM
 
 		private void _player_MediaError(object pMediaObject)
 		{
+			_mediaFailed = true;
 			if (MediaError != null)
 				MediaError(this, new EventArgs());
 		}
@@ -203,11 +208,15 @@ namespace VVM
 					if (_player.playState == WMPPlayState.wmppsStopped
 						|| _player.playState == WMPPlayState.wmppsPaused)
 					{
+						_mediaFailed = false;
 						_player.play();
 						// The resume offset is applied only once WMP reports Playing. DoEvents
-						// keeps messages pumping so the state change can arrive.
+						// keeps messages pumping so the state change, or a media error, can arrive;
+						// after an error (already raised as MediaError) nothing plays.
 						while (_player.playState != WMPPlayState.wmppsPlaying)
 						{
+							if (_mediaFailed)
+								return;
 							Application.DoEvents();
 						}
 
@@ -320,6 +329,8 @@ namespace VVM
 
 		public void Dispose()
 		{
+			_timer.Dispose();
+			_player.close();
 		}
 
 		#endregion
