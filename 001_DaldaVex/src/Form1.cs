@@ -752,6 +752,7 @@ namespace DaldaVex
         {
             Microsoft.Win32.RegistryKey myKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\galtalio\Prov", true);
             int iComNum = Conversions.ToInteger(myKey.GetValue("carrier"));
+            myKey.Close();
 
             // The tool offers its own soft reset once the package finishes, so the user is told to
             // decline any restart the installer asks for.
@@ -1115,6 +1116,7 @@ namespace DaldaVex
                     break;
             }
 
+            myKey.Close();
         }
 
         private void MenuItem1_Click(System.Object sender, System.EventArgs e)
@@ -1140,6 +1142,7 @@ namespace DaldaVex
 
             // Stores the row number, 1 for this box, as the chosen carrier.
             myKey.SetValue("carrier", 1);
+            myKey.Close();
         }
 
         /// <summary>
@@ -1158,6 +1161,7 @@ namespace DaldaVex
 
             // Row 2 is stored as carrier 2.
             myKey.SetValue("carrier", 2);
+            myKey.Close();
         }
 
         /// <summary>
@@ -1176,6 +1180,7 @@ namespace DaldaVex
 
             // Row 3 is stored as carrier 3.
             myKey.SetValue("carrier", 3);
+            myKey.Close();
         }
 
         /// <summary>
@@ -1194,6 +1199,7 @@ namespace DaldaVex
 
             // Row 4 is stored as carrier 4.
             myKey.SetValue("carrier", 4);
+            myKey.Close();
         }
 
         /// <summary>
@@ -1212,6 +1218,7 @@ namespace DaldaVex
 
             // Row 5 is stored as carrier 5.
             myKey.SetValue("carrier", 5);
+            myKey.Close();
         }
 
         /// <summary>
@@ -1230,6 +1237,7 @@ namespace DaldaVex
 
             // Row 6 is stored as carrier 6, the highest value Commit acts on.
             myKey.SetValue("carrier", 6);
+            myKey.Close();
         }
     }
 }
