@@ -49,7 +49,7 @@ namespace TaskFacade
                     int length = rectangleArray.GetLength(0);
                     for (int i = 0; i < length; i++)
                     {
-                        graphics.Clip = new Region(rectangleArray[i]);
+                        graphics.SetClip(rectangleArray[i]);
                         graphics.DrawImage(processBitmap, rectangleArray[i], 0, 0, processBitmap.Width, processBitmap.Height, GraphicsUnit.Pixel, attributes);
                         if (i < length)
                         {
@@ -73,7 +73,7 @@ namespace TaskFacade
                     int length = rectangleArray.GetLength(0);
                     for (int i = 0; i < length; i++)
                     {
-                        graphics.Clip = new Region(rectangleArray[i]);
+                        graphics.SetClip(rectangleArray[i]);
                         graphics.DrawImage(processBitmap, rectangleArray[i], 0, 0, processBitmap.Width, processBitmap.Height, GraphicsUnit.Pixel, attributes);
                         // The background is repainted over the area the previous frame covered, or
                         // the whole screen on the first frame. The current frame is excluded,
@@ -86,6 +86,7 @@ namespace TaskFacade
                             region.Exclude(rectangleArray[i]);
                         }
                         graphics.Clip = region;
+                        region.Dispose();
                         graphics.DrawImage(background, 0, 0);
                         Thread.Sleep(Program.Settings.FrameDelay);
                     }

@@ -329,7 +329,7 @@ namespace TaskFacade.Config
 		public int FrameDelay
 		{
 			get { return _frameDelay; }
-			set { _frameDelay = Helpers.LimitValue(value, FRAME_DELAY_MIN, 1000); }
+			set { _frameDelay = Helpers.LimitValue(value, FRAME_DELAY_MIN, FRAME_DELAY_MAX); }
 		}
 
 		/// <summary>

@@ -32,12 +32,12 @@ namespace ClientApps.Tests.TaskFacade
         {
             Assert.True(Start("<Theme>Yellow</Theme><AnimationRate>999</AnimationRate><DoubleClickDelay>5</DoubleClickDelay><FrameDelay>800</FrameDelay><SnapshotQuality>7.5</SnapshotQuality><DisplayMode>FullScreen</DisplayMode>", WinCEPlatform.PocketPC));
             Settings settings = Program.Settings;
-            Assert.Equal(new object[] { 400, 200, 800, 1.0, DisplayMode.FullScreen }, new object[] { settings.AnimationRate, settings.DoubleClickDelay, settings.FrameDelay, settings.SnapshotQuality, settings.DisplayMode });
+            Assert.Equal(new object[] { 400, 200, 500, 1.0, DisplayMode.FullScreen }, new object[] { settings.AnimationRate, settings.DoubleClickDelay, settings.FrameDelay, settings.SnapshotQuality, settings.DisplayMode });
 
             settings.LongPressDelay = 5000;
             settings.Save();
             Settings loaded = Settings.Load();
-            Assert.Equal(new object[] { 400, 200, 800, 1000, DisplayMode.FullScreen }, new object[] { loaded.AnimationRate, loaded.DoubleClickDelay, loaded.FrameDelay, loaded.LongPressDelay, loaded.DisplayMode });
+            Assert.Equal(new object[] { 400, 200, 500, 1000, DisplayMode.FullScreen }, new object[] { loaded.AnimationRate, loaded.DoubleClickDelay, loaded.FrameDelay, loaded.LongPressDelay, loaded.DisplayMode });
             loaded.Dispose();
 
             File.WriteAllText(Path.Combine(Device.Dir, "settings.xml"), "<Settings><Theme></Theme><ThemesFolder>Themes</ThemesFolder></Settings>");

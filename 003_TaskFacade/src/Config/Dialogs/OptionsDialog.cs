@@ -27,8 +27,7 @@ namespace TaskFacade.Config.Dialogs
             this.checkBoxEnableDoubleClick = this.AddCheckBox("Enable double click", settings.EnableDoubleClick);
             this.checkBoxShowOnWakeUp = this.AddCheckBox("Show on wake-up", settings.ShowOnWakeUp);
             this.numericAnimationRate = this.AddNumber("Animation rate", settings.AnimationRate, Settings.ANIMATION_RATE_MIN, Settings.ANIMATION_RATE_MAX, 1);
-            // The setter accepts frame delays above FRAME_DELAY_MAX, so a stored one may be larger.
-            this.numericFrameDelay = this.AddNumber("Frame delay (ms)", settings.FrameDelay, Settings.FRAME_DELAY_MIN, Math.Max(Settings.FRAME_DELAY_MAX, settings.FrameDelay), 10);
+            this.numericFrameDelay = this.AddNumber("Frame delay (ms)", settings.FrameDelay, Settings.FRAME_DELAY_MIN, Settings.FRAME_DELAY_MAX, 10);
             this.numericDoubleClickDelay = this.AddNumber("Double click (ms)", settings.DoubleClickDelay, Settings.DOUBLE_CLICK_DELAY_MIN, Settings.DOUBLE_CLICK_DELAY_MAX, 50);
             this.numericLongPressDelay = this.AddNumber("Long press (ms)", settings.LongPressDelay, Settings.LONG_TAP_DELAY_MIN, Settings.LONG_TAP_DELAY_MAX, 50);
             this.textBoxHiddenProcesses = new TextBox();
