@@ -33,20 +33,18 @@ namespace DaldaVex
                 // A new delegate is built on every set, and that is enough for the removal below.
                 // Two delegates for the same method on the same instance compare equal, so -=
                 // detaches the one added earlier.
-                System.EventHandler value2 = new System.EventHandler(this.MenuItem1_Click);
-                bool flag = this._MenuItem1 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.MenuItem1_Click);
+                if (this._MenuItem1 != null)
                 {
                     // Detaching from the old item first means a replaced menu item no longer calls
                     // MenuItem1_Click. It also keeps a reassigned item from firing the handler
                     // twice.
-                    this._MenuItem1.Click -= value2;
+                    this._MenuItem1.Click -= handler;
                 }
                 this._MenuItem1 = value;
-                flag = (this._MenuItem1 != null);
-                if (flag)
+                if (this._MenuItem1 != null)
                 {
-                    this._MenuItem1.Click += value2;
+                    this._MenuItem1.Click += handler;
                 }
             }
         }
@@ -63,18 +61,16 @@ namespace DaldaVex
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized), System.Diagnostics.DebuggerNonUserCode]
             set
             {
-                System.EventHandler value2 = new System.EventHandler(this.MenuItem2_Click);
-                bool flag = this._MenuItem2 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.MenuItem2_Click);
+                if (this._MenuItem2 != null)
                 {
                     // Same detach-then-attach order as MenuItem1, here for the Commit handler.
-                    this._MenuItem2.Click -= value2;
+                    this._MenuItem2.Click -= handler;
                 }
                 this._MenuItem2 = value;
-                flag = (this._MenuItem2 != null);
-                if (flag)
+                if (this._MenuItem2 != null)
                 {
-                    this._MenuItem2.Click += value2;
+                    this._MenuItem2.Click += handler;
                 }
             }
         }
@@ -125,17 +121,15 @@ namespace DaldaVex
             {
                 // Same detach-then-attach order as MenuItem1, so each check box is wired to
                 // exactly one click handler.
-                System.EventHandler value2 = new System.EventHandler(this.PictureBox8_Click_1);
-                bool flag = this._PictureBox8 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.PictureBox8_Click_1);
+                if (this._PictureBox8 != null)
                 {
-                    this._PictureBox8.Click -= value2;
+                    this._PictureBox8.Click -= handler;
                 }
                 this._PictureBox8 = value;
-                flag = (this._PictureBox8 != null);
-                if (flag)
+                if (this._PictureBox8 != null)
                 {
-                    this._PictureBox8.Click += value2;
+                    this._PictureBox8.Click += handler;
                 }
             }
         }
@@ -152,17 +146,15 @@ namespace DaldaVex
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized), System.Diagnostics.DebuggerNonUserCode]
             set
             {
-                System.EventHandler value2 = new System.EventHandler(this.PictureBox9_Click_1);
-                bool flag = this._PictureBox9 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.PictureBox9_Click_1);
+                if (this._PictureBox9 != null)
                 {
-                    this._PictureBox9.Click -= value2;
+                    this._PictureBox9.Click -= handler;
                 }
                 this._PictureBox9 = value;
-                flag = (this._PictureBox9 != null);
-                if (flag)
+                if (this._PictureBox9 != null)
                 {
-                    this._PictureBox9.Click += value2;
+                    this._PictureBox9.Click += handler;
                 }
             }
         }
@@ -179,17 +171,15 @@ namespace DaldaVex
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized), System.Diagnostics.DebuggerNonUserCode]
             set
             {
-                System.EventHandler value2 = new System.EventHandler(this.PictureBox10_Click_1);
-                bool flag = this._PictureBox10 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.PictureBox10_Click_1);
+                if (this._PictureBox10 != null)
                 {
-                    this._PictureBox10.Click -= value2;
+                    this._PictureBox10.Click -= handler;
                 }
                 this._PictureBox10 = value;
-                flag = (this._PictureBox10 != null);
-                if (flag)
+                if (this._PictureBox10 != null)
                 {
-                    this._PictureBox10.Click += value2;
+                    this._PictureBox10.Click += handler;
                 }
             }
         }
@@ -206,17 +196,15 @@ namespace DaldaVex
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized), System.Diagnostics.DebuggerNonUserCode]
             set
             {
-                System.EventHandler value2 = new System.EventHandler(this.PictureBox11_Click_1);
-                bool flag = this._PictureBox11 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.PictureBox11_Click_1);
+                if (this._PictureBox11 != null)
                 {
-                    this._PictureBox11.Click -= value2;
+                    this._PictureBox11.Click -= handler;
                 }
                 this._PictureBox11 = value;
-                flag = (this._PictureBox11 != null);
-                if (flag)
+                if (this._PictureBox11 != null)
                 {
-                    this._PictureBox11.Click += value2;
+                    this._PictureBox11.Click += handler;
                 }
             }
         }
@@ -233,17 +221,15 @@ namespace DaldaVex
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized), System.Diagnostics.DebuggerNonUserCode]
             set
             {
-                System.EventHandler value2 = new System.EventHandler(this.PictureBox12_Click_1);
-                bool flag = this._PictureBox12 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.PictureBox12_Click_1);
+                if (this._PictureBox12 != null)
                 {
-                    this._PictureBox12.Click -= value2;
+                    this._PictureBox12.Click -= handler;
                 }
                 this._PictureBox12 = value;
-                flag = (this._PictureBox12 != null);
-                if (flag)
+                if (this._PictureBox12 != null)
                 {
-                    this._PictureBox12.Click += value2;
+                    this._PictureBox12.Click += handler;
                 }
             }
         }
@@ -260,17 +246,15 @@ namespace DaldaVex
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized), System.Diagnostics.DebuggerNonUserCode]
             set
             {
-                System.EventHandler value2 = new System.EventHandler(this.PictureBox13_Click_1);
-                bool flag = this._PictureBox13 != null;
-                if (flag)
+                System.EventHandler handler = new System.EventHandler(this.PictureBox13_Click_1);
+                if (this._PictureBox13 != null)
                 {
-                    this._PictureBox13.Click -= value2;
+                    this._PictureBox13.Click -= handler;
                 }
                 this._PictureBox13 = value;
-                flag = (this._PictureBox13 != null);
-                if (flag)
+                if (this._PictureBox13 != null)
                 {
-                    this._PictureBox13.Click += value2;
+                    this._PictureBox13.Click += handler;
                 }
             }
         }
@@ -928,7 +912,7 @@ namespace DaldaVex
                 case (2):
                     // The shortcut is only removed when present. This branch runs on every later
                     // start for as long as FirstRun stays 2.
-                    if (System.IO.File.Exists(@"\Windows\Startup\Provisioning.lnk") == true)
+                    if (System.IO.File.Exists(@"\Windows\Startup\Provisioning.lnk"))
                     {
                         System.IO.File.Delete(@"\Windows\Startup\Provisioning.lnk");
                     }
