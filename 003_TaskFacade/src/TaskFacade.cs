@@ -359,20 +359,20 @@ namespace TaskFacade
 
 			foreach (string themeName in themesList)
 			{
-				ThemeMenuItem thumeMenuItem = new ThemeMenuItem(themeName);
+				ThemeMenuItem themeMenuItem = new ThemeMenuItem(themeName);
 				// The check mark is set only on an exact, case-sensitive match with the stored
 				// theme name.
 				if (themeName == Program.Settings.ThemeName)
 				{
-					thumeMenuItem.Checked = true;
+					themeMenuItem.Checked = true;
 				}
 				else
 				{
-					thumeMenuItem.Checked = false;
+					themeMenuItem.Checked = false;
 				}
-				thumeMenuItem.Click += new System.EventHandler(this.ThemeMenuItem_Click);
+				themeMenuItem.Click += new System.EventHandler(this.ThemeMenuItem_Click);
 
-				this.menuItemMenuThemes.MenuItems.Add(thumeMenuItem);
+				this.menuItemMenuThemes.MenuItems.Add(themeMenuItem);
 			}
 
 			// The separator and Edit item always come after the theme names, including when there
