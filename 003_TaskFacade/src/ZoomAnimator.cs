@@ -19,19 +19,19 @@ namespace TaskFacade
         /// </summary>
         private static Rectangle[] CalculateFrames(Rectangle initialBounds, Rectangle finalBounds)
         {
-            RectangleF tf = new RectangleF(((float) (finalBounds.Left - initialBounds.Left)) / ((float) Program.Settings.AnimationRate), ((float) (finalBounds.Top - initialBounds.Top)) / ((float) Program.Settings.AnimationRate), ((float) (finalBounds.Width - initialBounds.Width)) / ((float) Program.Settings.AnimationRate), ((float) (finalBounds.Height - initialBounds.Height)) / ((float) Program.Settings.AnimationRate));
-            Rectangle[] rectangleArray = new Rectangle[Program.Settings.AnimationRate];
-            RectangleF tf2 = (RectangleF) initialBounds;
+            RectangleF step = new RectangleF((float) (finalBounds.Left - initialBounds.Left) / Program.Settings.AnimationRate, (float) (finalBounds.Top - initialBounds.Top) / Program.Settings.AnimationRate, (float) (finalBounds.Width - initialBounds.Width) / Program.Settings.AnimationRate, (float) (finalBounds.Height - initialBounds.Height) / Program.Settings.AnimationRate);
+            Rectangle[] frames = new Rectangle[Program.Settings.AnimationRate];
+            RectangleF frame = initialBounds;
             for (int i = 0; i < (Program.Settings.AnimationRate - 1); i++)
             {
-                tf2.X += tf.X;
-                tf2.Y += tf.Y;
-                tf2.Width += tf.Width;
-                tf2.Height += tf.Height;
-                rectangleArray[i] = Rectangle.Round(tf2);
+                frame.X += step.X;
+                frame.Y += step.Y;
+                frame.Width += step.Width;
+                frame.Height += step.Height;
+                frames[i] = Rectangle.Round(frame);
             }
-            rectangleArray[Program.Settings.AnimationRate - 1] = finalBounds;
-            return rectangleArray;
+            frames[Program.Settings.AnimationRate - 1] = finalBounds;
+            return frames;
         }
 
         public void ProcessActivation(Bitmap processBitmap, Rectangle processRectangle, Bitmap background)
@@ -39,18 +39,17 @@ namespace TaskFacade
             Rectangle workingArea = Program.SystemParameters.WorkingArea;
             // The working area is in screen coordinates, but the frames are drawn on the main
             // form's client area.
-            Point point = Program.MainForm.PointToClient(workingArea.Location);
-            workingArea.Location = point;
-            Rectangle[] rectangleArray = CalculateFrames(processRectangle, workingArea);
+            workingArea.Location = Program.MainForm.PointToClient(workingArea.Location);
+            Rectangle[] frames = CalculateFrames(processRectangle, workingArea);
             using (Graphics graphics = Program.MainForm.CreateGraphics())
             {
                 using (ImageAttributes attributes = new ImageAttributes())
                 {
-                    int length = rectangleArray.GetLength(0);
+                    int length = frames.Length;
                     for (int i = 0; i < length; i++)
                     {
-                        graphics.SetClip(rectangleArray[i]);
-                        graphics.DrawImage(processBitmap, rectangleArray[i], 0, 0, processBitmap.Width, processBitmap.Height, GraphicsUnit.Pixel, attributes);
+                        graphics.SetClip(frames[i]);
+                        graphics.DrawImage(processBitmap, frames[i], 0, 0, processBitmap.Width, processBitmap.Height, GraphicsUnit.Pixel, attributes);
                         if (i < length)
                         {
                             Thread.Sleep(Program.Settings.FrameDelay);
@@ -63,27 +62,26 @@ namespace TaskFacade
         public void ProcessDeactivation(Bitmap processBitmap, Rectangle processRectangle, Bitmap background)
         {
             Rectangle workingArea = Program.SystemParameters.WorkingArea;
-            Point point = Program.MainForm.PointToClient(workingArea.Location);
-            workingArea.Location = point;
-            Rectangle[] rectangleArray = CalculateFrames(workingArea, processRectangle);
+            workingArea.Location = Program.MainForm.PointToClient(workingArea.Location);
+            Rectangle[] frames = CalculateFrames(workingArea, processRectangle);
             using (Graphics graphics = Program.MainForm.CreateGraphics())
             {
                 using (ImageAttributes attributes = new ImageAttributes())
                 {
-                    int length = rectangleArray.GetLength(0);
+                    int length = frames.Length;
                     for (int i = 0; i < length; i++)
                     {
-                        graphics.SetClip(rectangleArray[i]);
-                        graphics.DrawImage(processBitmap, rectangleArray[i], 0, 0, processBitmap.Width, processBitmap.Height, GraphicsUnit.Pixel, attributes);
+                        graphics.SetClip(frames[i]);
+                        graphics.DrawImage(processBitmap, frames[i], 0, 0, processBitmap.Width, processBitmap.Height, GraphicsUnit.Pixel, attributes);
                         // The background is repainted over the area the previous frame covered, or
                         // the whole screen on the first frame. The current frame is excluded,
                         // which erases the trail of the shrinking image.
-                        Region region = (i == 0) ? (new Region(Screen.PrimaryScreen.Bounds)) : (new Region(rectangleArray[i - 1]));
+                        Region region = (i == 0) ? (new Region(Screen.PrimaryScreen.Bounds)) : (new Region(frames[i - 1]));
                         // On the last frame nothing is excluded, so the background also covers the
                         // final rectangle and removes the bitmap completely.
                         if (i < (length - 1))
                         {
-                            region.Exclude(rectangleArray[i]);
+                            region.Exclude(frames[i]);
                         }
                         graphics.Clip = region;
                         region.Dispose();
