@@ -166,15 +166,15 @@ namespace TaskFacade.Config.Dialogs
             this.textBoxId.Text = "Id: " + this.process.ProcessId;
             // RegistrationTime is taken as ticks, so the difference is the elapsed time; for
             // example, 36,000,000,000 ticks shows as 01:00:00.
-            TimeSpan span = (TimeSpan)new TimeSpan(DateTime.Now.Ticks - this.process.RegistrationTime);
+            TimeSpan span = new TimeSpan(DateTime.Now.Ticks - this.process.RegistrationTime);
             this.textBoxTime.Text = "Running: " + span.ToString();
             this.textBoxTitle.Text = "Window: \"" + this.process.Slot.Title + "\"";
             // The raw GetWindowLong value is cast to the flags enum so that ToString lists the
             // names of the set style bits.
             NativeMethods.CoreDll.WindowStyles styles = ((NativeMethods.CoreDll.WindowStyles)NativeMethods.CoreDll.GetWindowLong(this.process.MainWindowHandle, NativeMethods.CoreDll.GWL.STYLE));
             this.textBoxStyle.Text = "Style: " + styles.ToString();
-            NativeMethods.CoreDll.WindowExStyles styles1 = ((NativeMethods.CoreDll.WindowExStyles)NativeMethods.CoreDll.GetWindowLong(this.process.MainWindowHandle, NativeMethods.CoreDll.GWL.EXSTYLE));
-            this.textBoxExStyle.Text = "ExStyle: " + styles1.ToString();
+            NativeMethods.CoreDll.WindowExStyles exStyles = ((NativeMethods.CoreDll.WindowExStyles)NativeMethods.CoreDll.GetWindowLong(this.process.MainWindowHandle, NativeMethods.CoreDll.GWL.EXSTYLE));
+            this.textBoxExStyle.Text = "ExStyle: " + exStyles.ToString();
             this.textBoxBounds.Text = "Bounds: " + Helpers.RectangleToString(this.process.Bounds);
             // The text turns red when any part of the bounds lies outside the primary screen;
             // partial overlap counts as off-screen.
