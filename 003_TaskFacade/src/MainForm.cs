@@ -81,15 +81,15 @@ namespace TaskFacade
         {
             if (Program.Settings.AnimationRate > 0)
             {
-                using (Bitmap background = this.CreateBitmap(null), process = this.CreateBitmap(slot))
+                using (Bitmap background = this.CreateBitmap(null), processBitmap = this.CreateBitmap(slot))
                 {
                     if (activation)
                     {
-                        this.animator.ProcessActivation(process, slot.Bounds, background);
+                        this.animator.ProcessActivation(processBitmap, slot.Bounds, background);
                     }
                     else
                     {
-                        this.animator.ProcessDeactivation(process, slot.Bounds, background);
+                        this.animator.ProcessDeactivation(processBitmap, slot.Bounds, background);
                     }
                 }
             }
