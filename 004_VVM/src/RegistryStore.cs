@@ -7,7 +7,7 @@ namespace VVM
 {
     /// <summary>
     /// Keeps the app's settings under HKCU\Software\Dalradex\VVM. Pin and PhoneNumber are stored
-    /// encrypted with Rijndael; every other value is stored as given.
+    /// encrypted with TripleDES; every other value is stored as given.
     /// </summary>
     public static class RegistryStore
     {
@@ -254,7 +254,7 @@ namespace VVM
             {
                 if (encrypted)
                 {
-                    value = Rijndael.Encrypt(value.ToString(), true);
+                    value = TripleDesCipher.Encrypt(value.ToString(), true);
                 }
 
                 RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", true);
@@ -283,7 +283,7 @@ namespace VVM
 
             if (encrypted)
             {
-                return Rijndael.Decrypt(value.ToString(), true); 
+                return TripleDesCipher.Decrypt(value.ToString(), true); 
             }
             return value;
         }

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 
 namespace VVM.Classes
 {
-    public static class Rijndael
+    public static class TripleDesCipher
     {
         /// <summary>
         /// Encrypting using TripleDES with a fixed passkey
