@@ -6,16 +6,16 @@ namespace VVM
     public static class DeviceUtils
     {
         /// <summary>
-        /// Free space as GetGetDiskFreeSpaceEx found it last; struct_flag is false when it could
+        /// Free space as ReadDiskFreeSpace found it last; Known is false when it could
         /// not be read.
         /// </summary>
         public struct DiskSpace
         {
-            public bool struct_flag;
+            public bool Known;
             public ulong FreeBytes;
         }
 
-        public static DiskSpace DiskStruct;
+        public static DiskSpace Disk;
 
         /// <summary>
         /// The phone's self-provisioning app ("PIE").
@@ -34,11 +34,11 @@ namespace VVM
         }
 
         /// <summary>
-        /// Reads the free space of the drive that holds the app folder into DiskStruct.
+        /// Reads the free space of the drive that holds the app folder into Disk.
         /// </summary>
-        public static void GetGetDiskFreeSpaceEx()
+        public static void ReadDiskFreeSpace()
         {
-            DiskStruct.struct_flag = false;
+            Disk.Known = false;
             string folder = Path.GetFullPath(Utils.AppFolderLoc);
             DriveInfo best = null;
             foreach (DriveInfo drive in DriveInfo.GetDrives())
@@ -52,8 +52,8 @@ namespace VVM
             }
             if (best != null && best.IsReady)
             {
-                DiskStruct.FreeBytes = (ulong)best.AvailableFreeSpace;
-                DiskStruct.struct_flag = true;
+                Disk.FreeBytes = (ulong)best.AvailableFreeSpace;
+                Disk.Known = true;
             }
         }
     }

@@ -88,8 +88,8 @@ namespace VVM
                     return MessageFileStatus.DownloadFailed;
 
                 Directory.CreateDirectory(Utils.AppFolderLoc);
-                DeviceUtils.GetGetDiskFreeSpaceEx();
-                if (DeviceUtils.DiskStruct.struct_flag && DeviceUtils.DiskStruct.FreeBytes < (ulong)audio.Length)
+                DeviceUtils.ReadDiskFreeSpace();
+                if (DeviceUtils.Disk.Known && DeviceUtils.Disk.FreeBytes < (ulong)audio.Length)
                     return MessageFileStatus.DownloadDiskFull;
 
                 string partFile = Path.ChangeExtension(item.FilePath, ".part");

@@ -271,11 +271,11 @@ namespace VVM
             try
             {
                 // Warn the user if the space is really low
-                DeviceUtils.GetGetDiskFreeSpaceEx();
-                if (DeviceUtils.DiskStruct.struct_flag)
+                DeviceUtils.ReadDiskFreeSpace();
+                if (DeviceUtils.Disk.Known)
                 {
                     // 2097152 bytes is 2 × 1024 × 1024, or 2 MB.
-                    if (DeviceUtils.DiskStruct.FreeBytes < 2097152UL)
+                    if (DeviceUtils.Disk.FreeBytes < 2097152UL)
                     {
                         DialogHelper.ShowErrorMessage(Properties.Resources.MessageDiskBelowTwoMB);
                     }

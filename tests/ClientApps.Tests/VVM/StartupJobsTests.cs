@@ -189,10 +189,10 @@ namespace ClientApps.Tests.VVM
                 CallListWide3 main = Show();
                 Assert.Equal(2, main.vmItems.Count);
                 // The disk warning rests on this reading of the app folder's drive (here plenty free).
-                DeviceUtils.GetGetDiskFreeSpaceEx();
-                Assert.True(DeviceUtils.DiskStruct.struct_flag);
+                DeviceUtils.ReadDiskFreeSpace();
+                Assert.True(DeviceUtils.Disk.Known);
                 List<string> expected = new List<string> { Resources.MessageMailboxFull };
-                if (DeviceUtils.DiskStruct.FreeBytes < 2097152UL)
+                if (DeviceUtils.Disk.FreeBytes < 2097152UL)
                 {
                     expected.Add(Resources.MessageDiskBelowTwoMB);
                 }
