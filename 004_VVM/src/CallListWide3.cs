@@ -738,10 +738,10 @@ namespace VVM
 
       // For example 15 s into a 60 s message gives 25, which marks it read. Convert.ToInt32 rounds
       // half to even, so 24.5 gives 24.
-      int dNowPercent = Convert.ToInt32((dNowSecond * 100) / (double) (voiceMailList.SelectedItem.Duration));
+      int nowPercent = Convert.ToInt32((dNowSecond * 100) / voiceMailList.SelectedItem.Duration);
 
       //  Mark has read when make progress to 25%
-      if (dNowPercent >= 25 && 
+      if (nowPercent >= 25 && 
           ! voiceMailList.SelectedItem.Read)
       {
         voiceMailList.SelectedItem.Read = true;
@@ -819,7 +819,7 @@ namespace VVM
 
       // Play MediaPlayer fail and goto end & start again immdiately.
       //will cause set duration incrrectly
-      int iTmp = item.ID;
+      int itemId = item.ID;
 
       // Disable play while talk
       if (State.PhoneCallTalking)
@@ -871,30 +871,30 @@ namespace VVM
       }
 
       //Sometimes get NAN value
-      double dTmp = 1;
+      double duration = 1;
 
       if (_playercontroller.Duration > 1)
       {
-        dTmp = _playercontroller.Duration;
+        duration = _playercontroller.Duration;
         //Knows that player is ready
-        item.Duration = (int)dTmp;
-        DurationCache.SetItem ( iTmp, dTmp );
+        item.Duration = (int)duration;
+        DurationCache.SetItem ( itemId, duration );
       }
       else
       {
         //These maybe will be Zero
         if (item.Duration > 1)
         {
-          dTmp = (double)item.Duration;
+          duration = item.Duration;
         }
       }
 
-      if (iTmp == voiceMailList.SelectedItem.ID)
+      if (itemId == voiceMailList.SelectedItem.ID)
       {
-        ctlCallInfoWide.DurationTime = dTmp;
-        ctlCallInfoList.DurationTime = dTmp;
+        ctlCallInfoWide.DurationTime = duration;
+        ctlCallInfoList.DurationTime = duration;
 
-        DurationCache.SetItem ( iTmp, dTmp );
+        DurationCache.SetItem ( itemId, duration );
       }
     }
 
