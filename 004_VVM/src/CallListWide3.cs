@@ -1152,7 +1152,7 @@ namespace VVM
       }
       catch (Exception ex)
       {
-        DisplayError ( ex.Message.ToString() );
+        DisplayError ( ex.Message );
       }
       finally
       {
@@ -1206,7 +1206,7 @@ namespace VVM
       }
       catch (Exception ex)
       {
-        DisplayError ( ex.Message.ToString() );
+        DisplayError ( ex.Message );
       }
     }
 
@@ -1219,7 +1219,7 @@ namespace VVM
       }
       catch (Exception ex)
       {
-        DisplayError( ex.Message.ToString() );
+        DisplayError( ex.Message );
       }
     }
 

@@ -784,7 +784,7 @@ namespace VVM
                         if (!string.IsNullOrEmpty(responsebase.Headers.Get("Mandatory")))
                         {
                             // Only the exact string YES counts; "yes" sets false.
-                            _mandatory = responsebase.Headers.Get("Mandatory") == "YES" ? true : false;
+                            _mandatory = responsebase.Headers.Get("Mandatory") == "YES";
                         }
 
                         if (!string.IsNullOrEmpty(responsebase.Headers.Get("UpgradeURL")))
@@ -941,7 +941,7 @@ namespace VVM
                         }
                         if (!string.IsNullOrEmpty(responsebase.Headers.Get("Mandatory")))
                         {
-                            _mandatory = responsebase.Headers.Get("Mandatory") == "YES" ? true : false;
+                            _mandatory = responsebase.Headers.Get("Mandatory") == "YES";
                         }
                         if (!string.IsNullOrEmpty(responsebase.Headers.Get("UpgradeURL")))
                         {

@@ -46,7 +46,7 @@ namespace VVM.Oem
                 Utils.ShowDebug("Route True Called");
                 // Device handle 0 with parameters 1, 1 selects the earpiece. Any nonzero result is
                 // treated as an HRESULT.
-                result = waveOutMessage((uint)0, WPDM_PRIVATE_VVM_AUDIO_ROUTING, 1, 1);
+                result = waveOutMessage(0, WPDM_PRIVATE_VVM_AUDIO_ROUTING, 1, 1);
                 if (result != 0)
                 {
                     exRouteAudio = Marshal.GetExceptionForHR(result);
@@ -55,7 +55,7 @@ namespace VVM.Oem
             else
             {
                 Utils.ShowDebug("Route False Called");
-                result = waveOutMessage((uint)0, WPDM_PRIVATE_VVM_AUDIO_ROUTING, 0, 0);
+                result = waveOutMessage(0, WPDM_PRIVATE_VVM_AUDIO_ROUTING, 0, 0);
                 if (result != 0)
                 {
                     exRouteAudio = Marshal.GetExceptionForHR(result);
@@ -74,7 +74,7 @@ namespace VVM.Oem
             Utils.ShowDebug("UnRoute Called");
             // This sends the same message as the loudspeaker case in Route. The result is ignored,
             // so failures here are never shown.
-            waveOutMessage((uint)0, WPDM_PRIVATE_VVM_AUDIO_ROUTING, 0, 0);
+            waveOutMessage(0, WPDM_PRIVATE_VVM_AUDIO_ROUTING, 0, 0);
         }
 
         #endregion
