@@ -200,7 +200,7 @@ namespace VVM
         public static void SetVmailNotification(int count)
         {
 
-            int count2k = 0;
+            int line2Count = 0;
             try
             {
                 // Line1 is written first so the total uses the new count. A missing Line2 count is
@@ -210,18 +210,18 @@ namespace VVM
                 key.SetValue("Count", count);
                 key.Close();
 
-                RegistryKey key2k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"System\State\Messages\vmail\Line2\Unread",true);
+                RegistryKey keyLine2 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"System\State\Messages\vmail\Line2\Unread",true);
                 try
                 {
-                    count2k = (int)key2k.GetValue("Count");
+                    line2Count = (int)keyLine2.GetValue("Count");
                 }
                 catch { }
 
-                if (key2k != null)
-                    key2k.Close();
+                if (keyLine2 != null)
+                    keyLine2.Close();
 
                 RegistryKey keyTotal = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"System\State\Messages\vmail\Total\Unread", true);
-                keyTotal.SetValue("Count", count + count2k);
+                keyTotal.SetValue("Count", count + line2Count);
                 keyTotal.Close();
             }
             catch { }
@@ -231,13 +231,13 @@ namespace VVM
         {
             try
             {
-                RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Dalradex\\VVM", true);
+                RegistryKey vvmKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Dalradex\\VVM", true);
                 // Passing false makes a missing value a no-op. A missing key is swallowed by the
                 // catch.
-                hklm.DeleteValue(name,false);
+                vvmKey.DeleteValue(name,false);
                 // Written at once: Logout ends the process right after deleting the PIN.
-                hklm.Flush();
-                hklm.Close();
+                vvmKey.Flush();
+                vvmKey.Close();
             }
             catch 
             {
@@ -257,13 +257,13 @@ namespace VVM
                     value = TripleDesCipher.Encrypt(value.ToString(), true);
                 }
 
-                RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", true);
-                RegistryKey registryKeyDalradex = hklm.CreateSubKey("Dalradex");
+                RegistryKey software = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", true);
+                RegistryKey registryKeyDalradex = software.CreateSubKey("Dalradex");
                 RegistryKey registryKeyVVM = registryKeyDalradex.CreateSubKey("VVM");
                 registryKeyVVM.SetValue(name, value);
                 registryKeyVVM.Close();
                 registryKeyDalradex.Close();
-                hklm.Close();
+                software.Close();
             }
             catch
             {
@@ -276,10 +276,10 @@ namespace VVM
         /// </summary>
         private static object GetValue(string name, bool encrypted)
         {
-            RegistryKey hklm = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Dalradex\\VVM");
+            RegistryKey vvmKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Dalradex\\VVM");
              
-            object value = hklm.GetValue(name);
-            hklm.Close();
+            object value = vvmKey.GetValue(name);
+            vvmKey.Close();
 
             if (encrypted)
             {
