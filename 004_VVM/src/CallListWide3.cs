@@ -422,12 +422,12 @@ namespace VVM
     {
       // Guards against re-entry while one activation is still reloading. The finally block clears
       // the flag on every exit, including the early returns.
-      if (myUIStatus.isOneAcivateInProcess)
+      if (myUIStatus.isOneActivateInProcess)
       {
         return;
       }
 
-      myUIStatus.isOneAcivateInProcess = true;
+      myUIStatus.isOneActivateInProcess = true;
 
       try
       {
@@ -437,7 +437,7 @@ namespace VVM
         // so activation changes no list under them. The return still runs the finally block.
         if ( myUIStatus.isDeleteOnePending ||
              myUIStatus.isDeleteAllPending ||
-             myUIStatus.isRefeshPending )
+             myUIStatus.isRefreshPending )
         {
           return;
         }
@@ -483,7 +483,7 @@ namespace VVM
       {
         Cursor.Current = Cursors.Default;
         myUIStatus.isActive = true;
-        myUIStatus.isOneAcivateInProcess = false;
+        myUIStatus.isOneActivateInProcess = false;
         myUIStatus.isResizedInBackground = false;
       }
     }
@@ -1380,7 +1380,7 @@ namespace VVM
       try
       {
         // Keeps Activated from reloading while this refresh runs.
-        myUIStatus.isRefeshPending = true;
+        myUIStatus.isRefreshPending = true;
 
         if (!State.Connected)
         {
@@ -1408,7 +1408,7 @@ namespace VVM
       }
       finally
       {
-        myUIStatus.isRefeshPending = false;
+        myUIStatus.isRefreshPending = false;
         Cursor.Current = Cursors.Default;
         // Also after a load that threw, which left play/pause and the menu disabled.
         MenuBuilder.Rebuild(MenuType.PlayMenu, voiceMailList.SelectedItem, vmItems != null ? vmItems.SortOrder : SortOrder.ByTime);

@@ -7,10 +7,10 @@ namespace VVM
     public class MainUIStatus
     {
         public bool isActive;
-        public bool isOneAcivateInProcess;
+        public bool isOneActivateInProcess;
         public bool isDeleteOnePending;
         public bool isDeleteAllPending;
-        public bool isRefeshPending;
+        public bool isRefreshPending;
         public bool isAddContactPending;
         public bool isErrorMessagePending;
         public bool isResizedInBackground;
@@ -28,7 +28,7 @@ namespace VVM
             isActive = active;
             isDeleteOnePending = deleteOnePending;
             isDeleteAllPending = deleteAllPending;
-            isRefeshPending = refreshPending;
+            isRefreshPending = refreshPending;
         }
     }
 }
