@@ -21,8 +21,8 @@ namespace VVM
         /// </summary>
         static void Main(string[] args)
         {
-            AppExecutionManager element = new AppExecutionManager(appName);
-            if (!element.IsFirstInstance)
+            AppExecutionManager instance = new AppExecutionManager(appName);
+            if (!instance.IsFirstInstance)
             {
                 Application.Exit();
                 return;

@@ -194,10 +194,10 @@ namespace VVM
             int result = 0;
             // All entries containing "(" become the same key, so among them only the Time
             // tie-break decides the order. For example, "(555)" and "(777)" tie on the key.
-            string obj1 = (object1.DisplayText.IndexOf("(") > -1) ? "zzz" : object1.DisplayText;
-            string obj2 = (object2.DisplayText.IndexOf("(") > -1) ? "zzz" : object2.DisplayText;
+            string key1 = (object1.DisplayText.IndexOf("(") > -1) ? "zzz" : object1.DisplayText;
+            string key2 = (object2.DisplayText.IndexOf("(") > -1) ? "zzz" : object2.DisplayText;
 
-            result = obj1.CompareTo(obj2);
+            result = key1.CompareTo(key2);
 
             // Arguments are reversed, so a newer message sorts before an older one.
             if (result == 0)

@@ -163,15 +163,15 @@ namespace VVM
                 }
 
                 // Throws if VER is not a dotted number such as 1.2.3.
-                Version v = new Version(_ver);
-                Version e = new Version(AssemblyVersion);
+                Version serverVersion = new Version(_ver);
+                Version ownVersion = new Version(AssemblyVersion);
 
-                if (v > e && _mandatory)
+                if (serverVersion > ownVersion && _mandatory)
                 {
                     throw new RequiredUpgradeException();
                 }
 
-                DebugState.OptionalUpgradeAvailable = (v > e);
+                DebugState.OptionalUpgradeAvailable = (serverVersion > ownVersion);
             }
         }
 
