@@ -148,9 +148,9 @@ namespace VVM
     {
       _playercontroller.Pause();
       cc.Add(voiceMailList.SelectedItem.CallerID);
-      cc.IsType = Resources.ComposeTypeReply;
+      cc.ComposeType = Resources.ComposeTypeReply;
       cc.recordedFile = "";
-      cc.vvFileInfo = voiceMailList.SelectedItem.ID.ToString();
+      cc.MessageId = voiceMailList.SelectedItem.ID.ToString();
 
       DialogHelper.frmMainParent = this;
       DialogHelper.ShowReply(this);
@@ -160,9 +160,9 @@ namespace VVM
     void MenuBuilder_ForwardVm(object sender, EventArgs e)
     {
       _playercontroller.Pause();
-      cc.IsType = Resources.ComposeTypeForward;
+      cc.ComposeType = Resources.ComposeTypeForward;
       cc.recordedFile = "";
-      cc.vvFileInfo = voiceMailList.SelectedItem.ID.ToString();
+      cc.MessageId = voiceMailList.SelectedItem.ID.ToString();
 
       DialogHelper.frmMainParent = this;
       DialogHelper.ShowForward(this);
@@ -1226,7 +1226,7 @@ namespace VVM
     private void MenuBuilder_Compose(object sender, EventArgs e)
     {
       _playercontroller.Pause();
-      cc.IsType = Resources.ComposeTypeCompose;
+      cc.ComposeType = Resources.ComposeTypeCompose;
       cc.recordedFile = "";
 
       DialogHelper.frmMainParent = this;

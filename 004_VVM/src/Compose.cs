@@ -7,7 +7,7 @@ using VVM.Properties;
 namespace VVM
 {
     /// <summary>
-    /// A new voice message, or a forward of the selected one when ComposeCollection.IsType says
+    /// A new voice message, or a forward of the selected one when ComposeCollection.ComposeType says
     /// so, to the numbers typed or picked in the recipient rows. A new message needs a recording;
     /// a forward may carry one before the message it passes on. Modeless; it closes once sent.
     /// </summary>
@@ -32,7 +32,7 @@ namespace VVM
         public Compose()
         {
             InitializeComponent();
-            forward = cc.IsType == Resources.ComposeTypeForward;
+            forward = cc.ComposeType == Resources.ComposeTypeForward;
             lblTitle.Text = forward ? "Forward the message to:" : "New voice message to:";
             lblRecording.Text = forward ? "You may record an introduction." : "Choose Record from the menu.";
             AddRecipient();
@@ -150,7 +150,7 @@ namespace VVM
                 using (VoiceMailController ctrler = new VoiceMailController())
                 {
                     if (forward)
-                        ctrler.ForwardMessage(cc.vvFileInfo, destination, cc.recordedFile, urgency, privacy);
+                        ctrler.ForwardMessage(cc.MessageId, destination, cc.recordedFile, urgency, privacy);
                     else
                         ctrler.DepositMessage(destination, cc.recordedFile, urgency, privacy);
                 }

@@ -14,7 +14,7 @@ namespace VVM
         /// <summary>
         /// Resources.ComposeTypeReply, ComposeTypeForward or ComposeTypeCompose.
         /// </summary>
-        public string IsType;
+        public string ComposeType;
         /// <summary>
         /// Path of the recorded audio; empty until something is recorded.
         /// </summary>
@@ -22,13 +22,13 @@ namespace VVM
         /// <summary>
         /// ID (as text) of the message replied to or forwarded.
         /// </summary>
-        public string vvFileInfo;
+        public string MessageId;
 
         private ComposeCollection()
         {
-            IsType = string.Empty;
+            ComposeType = string.Empty;
             recordedFile = string.Empty;
-            vvFileInfo = string.Empty;
+            MessageId = string.Empty;
         }
 
         public static ComposeCollection getCollection()
