@@ -11,15 +11,15 @@ namespace VVM
     {
         public static bool EnableBluetooth()
         {
-            return ProcessStatus(BluetoothSystemCalls.IOCTL_AG_OPEN_AUDIO);
+            return ControlAudio(BluetoothSystemCalls.IOCTL_AG_OPEN_AUDIO);
         }
 
         public static bool DisableBluetooth()
         {
-            return ProcessStatus(BluetoothSystemCalls.IOCTL_AG_CLOSE_AUDIO);
+            return ControlAudio(BluetoothSystemCalls.IOCTL_AG_CLOSE_AUDIO);
         }
 
-        private static bool ProcessStatus(int status)
+        private static bool ControlAudio(int ioControlCode)
         {
             bool isSucceed = false;               
             try
@@ -35,7 +35,7 @@ namespace VVM
 
                 int bytes = 0;
 
-                if (!BluetoothSystemCalls.DeviceIoControl(hFile, status, IntPtr.Zero, 0, IntPtr.Zero, 0, ref bytes, IntPtr.Zero))
+                if (!BluetoothSystemCalls.DeviceIoControl(hFile, ioControlCode, IntPtr.Zero, 0, IntPtr.Zero, 0, ref bytes, IntPtr.Zero))
                 {
                     isSucceed = false;
                 }

@@ -148,7 +148,7 @@ namespace VVM
                         // parsed duration passed along.
                         item.Duration = DurationCache.GetItem(item.ID, item.Duration);
                         // Needs Contact set first, because the number type is resolved against it.
-                        item.Typeofnumber = olc.GetContactNumberType(item.CallerID, item.Contact);
+                        item.TypeOfNumber = olc.GetContactNumberType(item.CallerID, item.Contact);
                         if (item != null)
                             items.Add(item);
                     }
@@ -206,7 +206,7 @@ namespace VVM
                     foreach (VoiceMailItem item in vmc)
                     {
                         item.Contact = olc.GetContact(item.CallerID);
-                        item.Typeofnumber = olc.GetContactNumberType(item.CallerID, item.Contact);
+                        item.TypeOfNumber = olc.GetContactNumberType(item.CallerID, item.Contact);
                     }
                 }
             }

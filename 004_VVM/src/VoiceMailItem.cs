@@ -34,7 +34,7 @@ namespace VVM
                     TypeOfVoiceMail = type;
                 }
             }
-            Typeofnumber = PhoneNumberType.Unlisted;
+            TypeOfNumber = PhoneNumberType.Unlisted;
             SetIcon();
         }
 
@@ -54,7 +54,7 @@ namespace VVM
         /// The matching Outlook contact, or null for an unknown caller.
         /// </summary>
         public Contact Contact { get; set; }
-        public PhoneNumberType Typeofnumber { get; set; }
+        public PhoneNumberType TypeOfNumber { get; set; }
         public MessageFileStatus DownloadStatus { get; set; }
         /// <summary>
         /// Set by SetIcon, which the owner calls again after changing Read.
